@@ -1,0 +1,67 @@
+using System.Windows.Forms;
+using System.Xml.Linq;
+using ConfiguratorPluginInterface;
+using CCUtils;
+
+namespace ZalveTra
+{
+    /// <summary>
+    /// Reports the name "CheckBoxControl" and version "0.1"; the history string is empty.
+    /// </summary>
+    public class ZalveTra : PluginInterface.iControlPlugin, ConfiguratorPluginInterface.iConfiguratorPlugin
+    {
+        private readonly string name = "CheckBoxControl";
+        private readonly string version = "0.1";
+        private readonly string history = "";
+
+        public string GetPluginName()
+        {
+            return name;
+        }
+        /// <summary>
+        /// Return the version number in a string
+        /// </summary>
+        public string GetPluginVersion()
+        {
+            return version;
+        }
+        public string GetPluginHistory()
+        {
+            return history;
+        }
+        /// <summary>
+        /// create the control based on the provided xml
+        /// </summary>
+        public void CreateControl(Form WindowHandle, MiveNix.ControlManager ControlManagerHandle, XElement ControlElement, DataController.DataManager DataManagerHandle, PropertyGrid PropertyGridHandle)
+        {
+            // Both overloads construct the checkbox with the data manager, property grid and
+            // control manager, then register it before any property is assigned, so the manager
+            // holds the control while Name and Text are still unset.
+            MiveNix.CheckBoxControl c1 = new MiveNix.CheckBoxControl(DataManagerHandle, PropertyGridHandle, ControlManagerHandle);
+            ControlManagerHandle.RegisterControl(c1);
+
+
+            c1.Name = XMLHelper.GetElementString(ControlElement, "Name");
+            c1.Text = XMLHelper.GetElementString(ControlElement, "Text");
+            c1.Location = XMLHelper.GetElementLocation(ControlElement);
+            // Passing true marks Comment as optional, so a missing Comment element does not stop
+            // the control being built.
+            c1.Comment = XMLHelper.GetElementString(ControlElement, "Comment", true);  // optional property to display as tooltip in UI
+        }
+
+        /// <summary>
+        /// create the control with the name given
+        /// </summary>
+        public MiveNix.CCBaseControl CreateControl(Form WindowHandle, MiveNix.ControlManager ControlManagerHandle, string ControlName, DataController.DataManager DataManagerHandle, PropertyGrid PropertyGridHandle)
+        {
+            MiveNix.CheckBoxControl c1 = new MiveNix.CheckBoxControl(DataManagerHandle, PropertyGridHandle, ControlManagerHandle);
+            ControlManagerHandle.RegisterControl(c1);
+
+            c1.Name = ControlName;
+            // Placeholder caption for a control created by name rather than from XML; no location
+            // is set here.
+            c1.Text = "Description Here";
+            return c1;
+        }
+    }
+}

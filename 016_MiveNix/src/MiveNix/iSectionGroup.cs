@@ -1,0 +1,10 @@
+namespace MiveNix
+{
+    /// <summary>
+    /// Contract for a group that accepts controls placed by hand.
+    /// </summary>
+    public interface iSectionGroup
+    {
+        void AddManualControl(CCBaseControl ControlToAdd);
+    }
+}
