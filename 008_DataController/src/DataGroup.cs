@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LuaInterface;
+using NLua;
 
 namespace DataController
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using Result;
 using Interfaces;
 using System.Windows.Forms;
-using LuaInterface;
+using NLua;
 using Language;
 using DebugControls;
 
@@ -26,7 +26,7 @@ namespace DataController
 
         public bool FinalisationComplete;
 
-        public delegate Result DirectMBWriteFunc(DataItem DI, decimal ValueToWrite);
+        public delegate Result.Result DirectMBWriteFunc(DataItem DI, decimal ValueToWrite);
         public DirectMBWriteFunc DirectMBWrite;
 
         //------------------------------------

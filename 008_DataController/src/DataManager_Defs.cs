@@ -1,7 +1,7 @@
 using System;
 using Language;
 using DebugControls;
-using LuaInterface;
+using NLua;
 
 
 namespace DataController

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using CCUtils;
+using DataController;
+using Modbus;
+using ModbusHelper;
+using Xunit;
+
+namespace Tests
+{
+    public class DataControllerTests
+    {
+        /// <summary>Builds the items of a data-definition file the way the loader does.</summary>
+        internal static DataManager Load(string xmlFile, string luaFile)
+        {
+            DataManager manager = new DataManager();
+            XMLHelper.SetLuaContent(File.ReadAllText(Path.Combine("TestData", luaFile)));
+            foreach (XElement element in XMLHelper.LoadXML(Path.Combine("TestData", xmlFile)).Root.Elements("DataItem"))
+            {
+                DataItem item = new DataItem(element.GetElementString("Name"), element.GetElementString("Group"), manager);
+                element.GetModbusDefinition(item);
+                foreach (XElement e in element.Elements("EnumList").Elements("Enum"))
+                    item.RegisterEnum(e.GetAttributeInt("Value"), e.GetAttributeString("Text"));
+                if (item.Type != ModbusType.Enum16) item.SetValueLimits(element.GetLimits());
+                item.SetCurrentValueAndCommit(element.GetElementDecimal("DefaultValue"), true);
+                element.ProcessLuaList(item);
+                manager.AddDataItem(item.Group, item);
+            }
+            manager.FinaliseDataItems();
+            return manager;
+        }
+
+        [Fact]
+        public void SettingAnItemRunsTheKnockOnRuleOfItsDependant()
+        {
+            DataManager manager = Load("KnockOn.xml", "KnockOn.lua");
+            DataItem mode = manager.FindDataItem("Control.Mode");
+            DataItem setpoint = manager.FindDataItem("Control.Setpoint");
+            Assert.True(setpoint.GetEnabled());
+
+            mode.SetCurrentValue(2, true);
+            Assert.Equal(50m, setpoint.GetValueLimits().Upper);
+            Assert.Equal(Status.Invalid, setpoint.ValidateCurrentValue());
+
+            mode.SetCurrentValue(0, true);
+            Assert.False(setpoint.GetEnabled());
+            Assert.Equal(100m, setpoint.GetValueLimits().Upper);
+        }
+
+        [Fact]
+        public void ItemsAreFoundByGroupDotNameAndByAddress()
+        {
+            DataManager manager = Load("KnockOn.xml", "KnockOn.lua");
+            Assert.Equal("Setpoint", manager.FindDataItem("Control.Setpoint").Name);
+            Assert.Null(manager.FindDataItem("Control.Setpoint.Extra"));
+            Assert.Null(manager.FindDataItem("Other.Setpoint"));
+            Assert.Equal("Mode", manager.FindModbus(10).Name);
+            Assert.Null(manager.FindModbus(99));
+            Assert.Equal(80m, manager.DM_GetCurrentValue("Control.Setpoint"));
+            Assert.Equal(-99999m, manager.DM_GetCurrentValue("NoDot"));
+        }
+
+        [Fact]
+        public void ItemsComeOutGroupByGroupAndTheCountSpansGroups()
+        {
+            DataManager manager = Load("KnockOn.xml", "KnockOn.lua");
+            manager.AddDataItem("Other", new DataItem("Extra", "Other", manager));
+            List<string> names = new List<string>();
+            DataItem item = null;
+            manager.ClearIndexes();
+            while (manager.GetNextDataItem(ref item)) names.Add(item.Group + "." + item.Name);
+            Assert.Equal(new[] { "Control.Mode", "Control.Setpoint", "Other.Extra" }, names);
+            Assert.Equal(3, manager.GetDataItemCount());
+        }
+    }
+
+    public class ModbusAccessorTests : IDisposable
+    {
+        private const string Port = "COM41";
+        private readonly ModbusStandIn unit = ModbusStandIn.Attach(Port);
+
+        public void Dispose()
+        {
+            ModbusStandIn.Detach(Port);
+        }
+
+        [Fact]
+        public void ShortsAndFloatsWrittenReadBackUnchanged()
+        {
+            ModbusAccessor accessor = new ModbusAccessor();
+            Assert.True(accessor.Connect(Port, new SerialSettings(), 500));
+
+            Assert.True(accessor.WriteSingleShortUnsigned(1, 100, 54321));
+            ushort unsignedValue = 0;
+            Assert.True(accessor.ReadSingleShortUnsigned(1, 100, ref unsignedValue));
+            Assert.Equal(54321, unsignedValue);
+
+            Assert.True(accessor.WriteSingleShortSigned(1, 101, -1234));
+            short signedValue = 0;
+            Assert.True(accessor.ReadSingleShortSigned(1, 101, ref signedValue));
+            Assert.Equal(-1234, signedValue);
+            Assert.Equal(unchecked((ushort)-1234), unit.Registers[101]);
+
+            Assert.True(accessor.WriteSingleFloat(1, 5, 21.75f));
+            float floatValue = 0;
+            Assert.True(accessor.ReadSingleFloat(1, 5, ref floatValue));
+            Assert.Equal(21.75f, floatValue);
+            Assert.True(unit.Registers.ContainsKey(0x800A));
+
+            Assert.True(accessor.WriteLoopBack(1, 0, 0x1234));
+            accessor.Disconnect();
+        }
+
+        [Fact]
+        public void AnotherUnitAddressTimesOutAndReportsTheError()
+        {
+            ModbusAccessor accessor = new ModbusAccessor();
+            Assert.True(accessor.Connect(Port, new SerialSettings(), 500));
+            ushort value = 7;
+            Assert.False(accessor.ReadSingleShortUnsigned(2, 100, ref value));
+            Assert.Equal(7, value);
+            Result.Result result = new Result.Result(true);
+            accessor.GetStatus(100, ref result);
+            Assert.False(result.Success);
+            Assert.Equal(Errors.Timeout, (Errors)result.UserObject);
+        }
+
+        [Fact]
+        public void APortWithNoDeviceFailsToConnect()
+        {
+            ModbusAccessor accessor = new ModbusAccessor();
+            Assert.False(accessor.Connect("COM97", new SerialSettings(), 200));
+            ushort value = 0;
+            Assert.False(accessor.ReadSingleShortUnsigned(1, 100, ref value));
+        }
+    }
+
+    public class ControlTypeTests
+    {
+        [Fact]
+        public void NestedControlsOfTheExactTypeAreCollected()
+        {
+            Panel outer = new Panel();
+            Panel inner = new Panel();
+            TextBox nested = new TextBox();
+            inner.Controls.Add(nested);
+            outer.Controls.Add(inner);
+            outer.Controls.Add(new TextBox());
+            outer.Controls.Add(new MaskedTextBox());
+
+            List<Control> found = new List<Control>();
+            GetControlTypes.GetControlListType(outer, typeof(TextBox), ref found);
+            Assert.Equal(2, found.Count);
+            Assert.Contains(nested, found);
+            Assert.DoesNotContain(found, c => c is MaskedTextBox);
+        }
+    }
+}
