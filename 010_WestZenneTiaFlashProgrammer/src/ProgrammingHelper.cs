@@ -4,7 +4,7 @@ using System.IO.Ports;
 using System.Threading;
 using System.Globalization;
 
-using West.ZenneTia.ModbusHelper;
+using ModbusHelper;
 using West.ZenneTia.BootLoaderLibrary;
 
 namespace West.ZenneTia.FlashProgrammer
