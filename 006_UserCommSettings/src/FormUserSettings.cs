@@ -6,7 +6,6 @@ using System.IO.Ports;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
-using ImagedComboBox;
 
 namespace UserCommSettings
 {
@@ -279,12 +278,11 @@ namespace UserCommSettings
                 return;
             }
 
-            // Baud rate and data bits are passed as plain numbers; parity is cast straight to the
-            // Parity enum, so the stored index 0/1/2 must match None/Odd/Even order as that enum
-            // defines it.
+            // Baud rate and data bits are passed as plain numbers; the stored parity index 0/1/2
+            // (None/Even/Odd) is mapped to the Parity enum, whose order is None/Odd/Even.
             SettingsDriver.BaudRate = ssData.Baudrate;
             SettingsDriver.DataBits = ssData.DataBits;
-            SettingsDriver.Parity = (Parity)ssData.VParity;
+            SettingsDriver.Parity = (ssData.VParity == 1) ? Parity.Even : (ssData.VParity == 2) ? Parity.Odd : Parity.None;
 
             West.ZenneTia.FlashProgrammer.AccessFunctions apiFlash = new West.ZenneTia.FlashProgrammer.AccessFunctions();
             apiFlash.showBasicApplication(ssData.comPort, ssData.ComAddress, SettingsDriver);

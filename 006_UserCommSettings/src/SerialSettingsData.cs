@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Linq;
 using System.IO.Ports;
 using CCUtils;
-using ImagedComboBox;
 
 namespace UserCommSettings
 {
