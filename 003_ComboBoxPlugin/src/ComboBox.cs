@@ -9,7 +9,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using WestCustomControls;
 
 /// <summary>
 /// Implementation of a ComboBox and Label. Implements an extended comboox that allows 

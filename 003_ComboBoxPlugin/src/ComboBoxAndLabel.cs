@@ -167,11 +167,11 @@ namespace ComboBoxPlugin
         {
             if (Enable == true)
             {
-                // Only OK and Invalid change the label colours; any other status leaves them as
+                // Only Valid and Invalid change the label colours; any other status leaves them as
                 // they were.
                 switch (GetLinkedData_Status())
                 {
-                    case global::DataController.Status.OK:
+                    case global::DataController.Status.Valid:
                         label_Text.ForeColor = ControlColours.StandardColour;
                         label_Tip.ForeColor = ControlColours.StandardColour;
                         break;

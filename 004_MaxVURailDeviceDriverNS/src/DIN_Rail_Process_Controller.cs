@@ -10,7 +10,6 @@ using DeviceInterface;
 using MaxVU_Rail_DeviceDriverNS.Properties;
 using System.Xml;
 using System.IO;
-using MaxVUConfigurator;
 using System.Diagnostics;
 using System.CodeDom.Compiler;
 using System.Globalization;

@@ -69,13 +69,13 @@ namespace ModbusManager
 
         /// <summary>
         /// DIValue is zeroed first, so a failed read always hands back 0. Unsigned types widen from
-        /// ushort and signed types from short, so a raw 0xFFFF reads as 65535 for Status or
-        /// UnsignedWord but as -1 for SignedWord or Word.
+        /// ushort and signed types from short, so a raw 0xFFFF reads as 65535 for Enum16 or
+        /// UInt16 but as -1 for SInt16.
         /// </summary>
-        public Result readModbus(DataItem DI, ref decimal DIValue)
+        public Result.Result readModbus(DataItem DI, ref decimal DIValue)
         {
             bool success = false;
-            Result r = new Result(true);
+            Result.Result r = new Result.Result(true);
             DIValue = 0;
 
 
@@ -85,7 +85,7 @@ namespace ModbusManager
 
                 switch (DI.Type)
                 {
-                    case ModbusType.Status:
+                    case ModbusType.Enum16:
 
                         ushort DIValue_Unsigned = 0;
                         success = this.modbusAccessor.ReadSingleShortUnsigned((byte)comAddress, DI.Address, ref DIValue_Unsigned);
@@ -103,7 +103,7 @@ namespace ModbusManager
                         break;
 
 
-                    case ModbusType.SignedWord:
+                    case ModbusType.SInt16:
 
                         short DIValue_Signed = 0;
                         success = this.modbusAccessor.ReadSingleShortSigned((byte)comAddress, DI.Address, ref DIValue_Signed);
@@ -119,7 +119,7 @@ namespace ModbusManager
                         break;
 
 
-                    case ModbusType.UnsignedWord:
+                    case ModbusType.UInt16:
 
                         ushort DIValue_Unsigned3 = 0;
                         success = this.modbusAccessor.ReadSingleShortUnsigned((byte)comAddress, DI.Address, ref DIValue_Unsigned3);
@@ -127,22 +127,6 @@ namespace ModbusManager
                         if (success)
                         {
                             DIValue = (decimal)DIValue_Unsigned3;
-                        }
-                        else
-                        {
-                            this.modbusAccessor.GetStatus(DI.Address, ref r);
-                        }
-                        break;
-
-
-                    case ModbusType.Word:
-
-                        short DIValue_Signed4 = 0;
-                        success = this.modbusAccessor.ReadSingleShortSigned((byte)comAddress, DI.Address, ref DIValue_Signed4);
-
-                        if (success)
-                        {
-                            DIValue = (decimal)DIValue_Signed4;
                         }
                         else
                         {
@@ -170,16 +154,16 @@ namespace ModbusManager
             return r;
         }
 
-        public Result writeModbus(DataItem DI)
+        public Result.Result writeModbus(DataItem DI)
         {
             // Writes the item's current value as prepared for download.
             return writeModbus(DI, DI.GetCurrentValue_ForDownload(true));
         }
 
-        public Result writeModbus(DataItem DI, decimal ValueToWrite)
+        public Result.Result writeModbus(DataItem DI, decimal ValueToWrite)
         {
             bool success = false;
-            Result r = new Result(true);
+            Result.Result r = new Result.Result(true);
 
             if (DI.Access == ModbusAccess.WriteOnly ||
                 DI.Access == ModbusAccess.ReadWrite)
@@ -194,10 +178,9 @@ namespace ModbusManager
 
                 switch (DI.Type)
                 {
-                    case ModbusType.Status:
-                    case ModbusType.SignedWord:
-                    case ModbusType.UnsignedWord:
-                    case ModbusType.Word:
+                    case ModbusType.Enum16:
+                    case ModbusType.SInt16:
+                    case ModbusType.UInt16:
                         success = this.modbusAccessor.WriteSingleShortUnsigned((byte)comAddress, DIAddress, DIValue);
                         if (!success)
                         {

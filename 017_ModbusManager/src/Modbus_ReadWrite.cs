@@ -63,7 +63,7 @@ namespace ModbusManager
             // worker reach the caller through the out parameter.
             unitInfoList = UnitInfoList;
 
-            // Order matters: checkUnit and the serial-number formatting below index this list by
+            // Order matters: DeviceDriverMatcher and the serial-number formatting below index this list by
             // position.
             unitInfoList.Add(new UnitInfo(dataManager.FindDataItem("Options.Variant")));
             unitInfoList.Add(new UnitInfo(dataManager.FindDataItem("UnitInfo.FirmwareBuild")));
@@ -90,17 +90,20 @@ namespace ModbusManager
             // 0x0203, 0x0405 gives 000102030405.
             string serialNumber = string.Format("{0:X4}{1:X4}{2:X4}", (ushort)unitInfoList[4].value, (ushort)unitInfoList[3].value, (ushort)unitInfoList[2].value);
 
-            eCompatibilityError flag = checkUnit(unitInfoList, out connectedUnit, out loadedFirmware);
+            string selectedDriver;
+            DeviceDriverMatcher.EUnitType unitType;
+            DeviceDriverMatcher.ECompatibilityError flag = new DeviceDriverMatcher().DoesDriverMatch(unitInfoList, dataManager, out selectedDriver, out loadedFirmware, out unitType);
+            connectedUnit = unitType.ToString();
 
-            if (flag == eCompatibilityError.WrongTag)
+            if (flag == DeviceDriverMatcher.ECompatibilityError.WrongTag)
             {
                 string message = String.Format(Language.LanguageContainer.Get_MiveNix_String("FW_UnitType_Mismatch"), loadedFirmware, connectedUnit, serialNumber);
                 MessageBox.Show(message, Language.LanguageContainer.Get_MiveNix_String("FW_UnitType_Mismatch_Title"), MessageBoxButtons.OK);
                 return false;
             }
-            else if (flag == eCompatibilityError.WrongDriver)
+            else if (flag == DeviceDriverMatcher.ECompatibilityError.WrongDriver)
             {
-                generateError(connectedUnit);
+                generateError(loadedFirmware);
                 return false;
             }
             return true;
@@ -330,7 +333,7 @@ namespace ModbusManager
             // gets false.
             if (backgroundWorker.CancellationPending)
             {
-                Result r = new Result(false);
+                Result.Result r = new Result.Result(false);
                 string str = Language.LanguageContainer.Get_MiveNix_String("45");
                 ProgressInfo progress = new ProgressInfo(null, r, str);
                 r.ErrorMessage = Language.LanguageContainer.Get_MiveNix_String("45");
@@ -345,7 +348,7 @@ namespace ModbusManager
 
             foreach (UnitInfo unitInfo in unitInfoList)
             {
-                Result result = ReadItem(unitInfo.DI, ActionStatus, ref unitInfo.value, ref progress);
+                Result.Result result = ReadItem(unitInfo.DI, ActionStatus, ref unitInfo.value, ref progress);
 
                 // Stops at the first failed item, so later entries keep their zero values.
                 if (backgroundWorker.CancellationPending || !result.Success)
@@ -392,7 +395,7 @@ namespace ModbusManager
 
                 if (DI.Downloadable && DI.IsWritable())
                 {
-                    Result result = mbManager.writeModbus(DI);
+                    Result.Result result = mbManager.writeModbus(DI);
                     ProgressInfo progress2;
                     if (!result.Success)
                     {
@@ -419,9 +422,9 @@ namespace ModbusManager
 
 
 
-        private Result ReadItem(DataItem DI, string status, ref decimal readValue, ref int progress)
+        private Result.Result ReadItem(DataItem DI, string status, ref decimal readValue, ref int progress)
         {
-            Result r = new Result(false);
+            Result.Result r = new Result.Result(false);
 
             // Items not both uploadable and readable fail with no message and are still counted
             // for progress.
@@ -429,7 +432,7 @@ namespace ModbusManager
             {
                 decimal DIValue = 0;
 
-                ProgressInfo progress2 = new ProgressInfo(DI, new Result(true), status);
+                ProgressInfo progress2 = new ProgressInfo(DI, new Result.Result(true), status);
                 backgroundWorker.ReportProgress(progress, progress2);
 
                 r = mbManager.readModbus(DI, ref DIValue);

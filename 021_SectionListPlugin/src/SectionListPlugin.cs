@@ -3,10 +3,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using MiveNix;
 using PluginInterface;
-using ClearData;
 using CCUtils;
-using Section;
-using Debug;
 
 namespace SectionListPlugin
 {

@@ -249,8 +249,8 @@ namespace MiveNix
             }
 
             // Integer register types always show 0 places, whatever DecimalPlaces holds.
-            if (LinkedDataItem.Type == ModbusType.holdSInt16 ||
-                LinkedDataItem.Type == ModbusType.holdUInt16)
+            if (LinkedDataItem.Type == ModbusType.SInt16 ||
+                LinkedDataItem.Type == ModbusType.UInt16)
                 SetDecimalPlace(0);
             else
                 SetDecimalPlace((int)LinkedDataItem.DecimalPlaces);
@@ -297,14 +297,14 @@ namespace MiveNix
                 {
                     // Any status other than invalid or valid leaves the colours and ValidStatus
                     // unchanged.
-                    case Status.invalid:
+                    case Status.Invalid:
                         label_Text.ForeColor = ControlColours.InvalidColour;
                         label_Tip.ForeColor = ControlColours.InvalidColour;
 
                         ValidStatus = false;
                         break;
 
-                    case Status.valid:
+                    case Status.Valid:
                         label_Text.ForeColor = ControlColours.StandardColour;
                         label_Tip.ForeColor = ControlColours.StandardColour;
 

@@ -311,8 +311,8 @@ namespace MiveNix
         /// </summary>
         protected void SetEnumSupport()
         {
-            if (!supportedDataTypes.Contains(ModbusType.Enum))
-                supportedDataTypes.Add(ModbusType.Enum);
+            if (!supportedDataTypes.Contains(ModbusType.Enum16))
+                supportedDataTypes.Add(ModbusType.Enum16);
         }
 
         protected void SetFloatSupport()
@@ -468,7 +468,7 @@ namespace MiveNix
         public Status SetLinkedDataAndCommit_Decimal(decimal ValueToSet)
         {
             if (linkedData == null)
-                return Status.DATASENDERROR;
+                return Status.Invalid;
 
             Status status = linkedData.SetCurrentValueAndCommit(ValueToSet, false);
 
@@ -485,7 +485,7 @@ namespace MiveNix
         public Status SetLinkedData_Decimal(Decimal ValueToSet)
         {
             if (linkedData == null)
-                return Status.DATASENDERROR;
+                return Status.Invalid;
 
             return linkedData.SetCurrentValue(ValueToSet, false);
         }
@@ -769,9 +769,9 @@ namespace MiveNix
                 FindForm().Refresh();
 
             }
-            // Runs with or without a grid and requires a linked item. The help text is sent as
-            // "Text,Description".
-            dataManagerHandle.ShowHelpText(Text + "," + linkedData.Description);
+            // Runs with or without a grid. The help text is sent as "Text,Description"; a control
+            // with no linked item, such as a CheckBoxControl, sends its text alone.
+            dataManagerHandle.ShowHelpText(Text + "," + ((linkedData == null) ? "" : linkedData.Description));
         }
 
         #endregion

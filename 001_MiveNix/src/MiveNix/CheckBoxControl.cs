@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
-using MaxVU_Configurator;
 using DebugControls;
 
 namespace MiveNix

@@ -186,14 +186,14 @@ namespace MiveNix
             if (Enable)
             {
                 DataController.Status State = GetLinkedData_Status();
-                // Only Valid and Warning set a colour; any other status leaves the previous colour
+                // Only Valid and Invalid set a colour; any other status leaves the previous colour
                 // in place.
                 switch (State)
                 {
                     case DataController.Status.Valid:
                         label_Text.ForeColor = ControlColours.StandardColour;
                         break;
-                    case DataController.Status.Warning:
+                    case DataController.Status.Invalid:
                         label_Text.ForeColor = ControlColours.InvalidColour;
                         break;
                 }
@@ -248,9 +248,9 @@ namespace MiveNix
         {
             try
             {
-                // The layout holds one Label element with Name, Text and Comment, followed by the
+                // The layout holds one LabelControl element with Name, Text and Comment, followed by the
                 // linked data group and name.
-                xmlWriter.WriteStartElement("Label");
+                xmlWriter.WriteStartElement("LabelControl");
 
                 xmlWriter.WriteElementString("Name", Name.ToString());
                 xmlWriter.WriteElementString("Text", Text.ToString());

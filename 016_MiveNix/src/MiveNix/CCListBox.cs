@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 
 using DebugControls;
-using GeneralCustomControls;
 using CCUtils;
 using DataController;
 using Language;

@@ -79,7 +79,7 @@ namespace MiveNix
                     // Addresses are zero-padded to four digits, so 7 prints as 0007.
                     String paramAddr = dataItem.Address.ToString("D4");
                     String paramValue = "";
-                    if (dataItem.Type == DataController.ModbusType.PARAMETER_TYPE_ENUM)
+                    if (dataItem.Type == DataController.ModbusType.Enum16)
                     {
                         // For enum parameters the raw number is shown with its text, e.g. "3
                         // (Auto)".

@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Language;
-using DotNetLang;
-using MVR_Language;
 using System.Xml.XPath;
-using CCUtilities;
 
 namespace MiveNix
 {

@@ -373,13 +373,13 @@ namespace MiveNix
             XMLHelper.GetDispFormat(element, dataItem);
             XMLHelper.GetModbusDefinition(element, dataItem);
 
-            if (dataItem.Type == ModbusType.Double)
+            if (dataItem.Type == ModbusType.Float)
             {
                 // Double items take their decimal places from the DP attribute on DefaultValue.
                 dataItem.DecimalPlaces = XMLHelper.GetAttributeInt(element.Element("DefaultValue"), "DP", false);
             }
 
-            if (dataItem.Type == ModbusType.Enum)
+            if (dataItem.Type == ModbusType.Enum16)
             {
                 foreach (XElement subElement in element.Elements("EnumList").Elements("Enum"))
                 {

@@ -54,7 +54,7 @@ namespace PelvoLia
 					DevMessageWindow.AddDevMessage(String.Format("DB004: Enum Value not unique in \"{0}\". {1} - {2} :: {3}", ControlElement.Name, enumElement.GetAttributeInt("value", false), enumElement.GetAttributeString("Text", false), ex.ToString()));
 				}
 			}
-
+			ccWestGroup.SetEnumList(enumValues, 0);
 		}
 
 		/// <summary>

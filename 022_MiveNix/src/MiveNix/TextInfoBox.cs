@@ -186,11 +186,11 @@ namespace MiveNix
                 // other types (float, SInt16, UInt16) their numeric value as text.
                 switch (LinkedDataItem.Type)
                 {
-                    case ModbusType.E_type:
+                    case ModbusType.Enum16:
                         label_Info.Text = LinkedDataItem.GetSelectedEnumText();
                         break;
 
-                    case ModbusType.C_type:
+                    case ModbusType.String:
                         label_Info.Text= LinkedDataItem.GetCurrentStringValue();
                         break;
                     default:
@@ -222,10 +222,10 @@ namespace MiveNix
         {
             if (Enable)
             {
-                // Statuses other than Good or Invalid leave the current colours unchanged.
+                // Statuses other than Valid or Invalid leave the current colours unchanged.
                 switch (GetLinkedData_Status())
                 {
-                    case Status.Good:
+                    case Status.Valid:
                         label_Text.ForeColor = ControlColours.StandardColour;
                         label_Tip.ForeColor = ControlColours.StandardColour;
                         break;

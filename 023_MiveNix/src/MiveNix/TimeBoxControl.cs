@@ -295,14 +295,14 @@ namespace MiveNix
         {
             if (Enable == true)
             {
-                // A status other than normal or invalid leaves the label colours as they were.
+                // A status other than Valid or Invalid leaves the label colours as they were.
                 switch (GetLinkedData_Status())
                 {
-                    case Status.normal:
+                    case Status.Valid:
                         label_Text.ForeColor = ControlColours.StandardColour;
                         label_Tip.ForeColor = ControlColours.StandardColour;
                         break;
-                    case Status.invalid:
+                    case Status.Invalid:
                         label_Text.ForeColor = ControlColours.InvalidColour;
                         label_Tip.ForeColor = ControlColours.InvalidColour;
                         break;

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using System.Xml.Linq;
+
+using CCUtils;
+using DataController;
+using DebugControls;
+using DeviceInterface;
+using Language;
+using ModbusManager;
+using UserCommSettings;
+
+namespace MiveNix
+{
+    /// <summary>
+    /// The configurator's main window. It joins the data manager, the control manager and the
+    /// layout loader, lists the device drivers found in DeviceDrivers/&lt;name&gt;/, and offers
+    /// one menu item per job. With a property grid the controls are edited; with null they run
+    /// and a click shows the help text.
+    /// </summary>
+    public class CCWindow : Form
+    {
+        private readonly PropertyGrid propertyGridHandle;
+        private readonly DataManager dataManager = new DataManager();
+        private readonly ControlManager controlManager;
+        private readonly XMLLoader xmlLoader;
+        private readonly OptionSelector optionSelector = new OptionSelector();
+        private readonly Wizard wizard = new Wizard();
+        private readonly FormUserSettings userSettings;
+        private readonly MBManager mbManager;
+        private readonly Modbus_ReadWrite modbusReadWrite;
+        private readonly Print print = new Print();
+        private readonly ControlSaver controlSaver = new ControlSaver();
+        private iDevicePlugin device;
+
+        private readonly MenuStrip menuStrip = new MenuStrip();
+        private ToolStripMenuItem openDriverMenu;
+        private readonly List<ToolStripItem> driverJobs = new List<ToolStripItem>();
+        private readonly ToolStripLabel productImage = new ToolStripLabel();
+        private string productImageName = "";
+
+        public CCWindow(PropertyGrid PropertyGridHandle)
+        {
+            propertyGridHandle = PropertyGridHandle;
+
+            // The settings hold the chosen language, so they are read before any text is shown.
+            LanguageLoader.Initalise_Language(LanguageContainer.LanguageTypes.MiveNix, Path.Combine(Application.StartupPath, "Languages"));
+            userSettings = new FormUserSettings();
+            if (LanguageContainer.LanguagesAvailable(LanguageContainer.LanguageTypes.MiveNix).ContainsKey(LanguageContainer.CC_Selected_Language))
+                LanguageLoader.Load_Language(LanguageContainer.LanguageTypes.MiveNix, LanguageContainer.CC_Selected_Language);
+
+            controlManager = new ControlManager(this, dataManager, propertyGridHandle);
+            xmlLoader = new XMLLoader(this, controlManager, dataManager, propertyGridHandle);
+            xmlLoader.OptionSelector = optionSelector;
+            xmlLoader.WizardWindow = wizard;
+
+            mbManager = new MBManager(dataManager);
+            mbManager.updateSerialSettings(userSettings);
+            modbusReadWrite = new Modbus_ReadWrite(dataManager, mbManager);
+            dataManager.SetDirectMBWriteFunction(DirectMBWrite);
+
+            Text = "MiveNix";
+            ClientSize = new System.Drawing.Size(800, 600);
+            BuildMenus();
+            FindDrivers();
+        }
+
+        #region Menus
+
+        private ToolStripMenuItem AddMenu(ToolStripMenuItem Parent, string TextID, Action Job, bool NeedsDriver)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(LanguageContainer.Get_MiveNix_String(TextID));
+            if (Job != null) item.Click += (s, e) => Job();
+            if (NeedsDriver)
+            {
+                item.Enabled = false;
+                driverJobs.Add(item);
+            }
+            if (Parent == null) menuStrip.Items.Add(item); else Parent.DropDownItems.Add(item);
+            return item;
+        }
+
+        private void BuildMenus()
+        {
+            ToolStripMenuItem file = AddMenu(null, "Menu_File", null, false);
+            openDriverMenu = AddMenu(file, "Menu_OpenDriver", null, false);
+            AddMenu(file, "Menu_SaveLayout", () => controlSaver.SaveControls(this, device, controlManager), true);
+            AddMenu(file, "Menu_Print", () => print.Print_Document(dataManager), true);
+            AddMenu(file, "Menu_Exit", Close, false);
+
+            ToolStripMenuItem unit = AddMenu(null, "Menu_Unit", null, false);
+            AddMenu(unit, "Menu_ReadUnitType", ReadUnitType, true);
+            AddMenu(unit, "Menu_ReadAll", () => modbusReadWrite.Read_AllParameters(), true);
+            AddMenu(unit, "Menu_WriteAll", () => modbusReadWrite.Write_AllParameters(), true);
+
+            ToolStripMenuItem tools = AddMenu(null, "Menu_Tools", null, false);
+            AddMenu(tools, "Menu_Settings", () => ShowSettings(false), false);
+            AddMenu(tools, "Menu_CommsSettings", () => ShowSettings(true), false);
+            AddMenu(tools, "Menu_OptionWindow", () => { optionSelector.Show(); optionSelector.BringToFront(); }, true);
+            AddMenu(tools, "Menu_Wizard", () => { wizard.Show(); wizard.BringToFront(); }, true);
+            AddMenu(tools, "Menu_DevMessages", () => new DevMessageWindow().Show(), false);
+
+            productImage.Alignment = ToolStripItemAlignment.Right;
+            menuStrip.Items.Add(productImage);
+            Controls.Add(menuStrip);
+            MainMenuStrip = menuStrip;
+        }
+
+        /// <summary>
+        /// One menu entry per device driver plugin found in a folder of DeviceDrivers; the folder
+        /// name becomes the driver's Filename.
+        /// </summary>
+        private void FindDrivers()
+        {
+            string driverFolder = Path.Combine(Application.StartupPath, "DeviceDrivers");
+            if (!Directory.Exists(driverFolder))
+            {
+                DevMessageWindow.AddDevMessage("No DeviceDrivers folder found in " + Application.StartupPath);
+                return;
+            }
+            PluginLoader pluginLoader = new PluginLoader();
+            foreach (string folder in Directory.GetDirectories(driverFolder))
+            {
+                foreach (object plugin in pluginLoader.LoadPlugins(folder, typeof(iDevicePlugin).Name).Values)
+                {
+                    iDevicePlugin driver = (iDevicePlugin)plugin;
+                    driver.Filename = Path.GetFileName(folder);
+                    ToolStripMenuItem item = new ToolStripMenuItem(driver.GetPluginName()) { Tag = driver };
+                    item.Click += (s, e) => OpenDriver(driver);
+                    openDriverMenu.DropDownItems.Add(item);
+                }
+            }
+        }
+
+        #endregion
+
+        #region Jobs
+
+        /// <summary>
+        /// Loads the driver's language, data items, Lua rules and screen layout. One driver is
+        /// opened per run.
+        /// </summary>
+        private void OpenDriver(iDevicePlugin Driver)
+        {
+            device = Driver;
+            LanguageLoader.Initalise_Language(LanguageContainer.LanguageTypes.DeviceDriver, Path.Combine(Application.StartupPath, "DeviceDrivers", Driver.Filename, "Languages"));
+            userSettings.Init_Driver_Settings();
+            if (LanguageContainer.LanguagesAvailable(LanguageContainer.LanguageTypes.DeviceDriver).ContainsKey(LanguageContainer.DD_Selected_Language))
+                LanguageLoader.Load_Language(LanguageContainer.LanguageTypes.DeviceDriver, LanguageContainer.DD_Selected_Language);
+
+            xmlLoader.LoadControls(Driver);
+
+            openDriverMenu.Enabled = false;
+            foreach (ToolStripItem job in driverJobs) job.Enabled = true;
+        }
+
+        private void ReadUnitType()
+        {
+            List<UnitInfo> unitInfo;
+            modbusReadWrite.Read_UnitType(out unitInfo);
+        }
+
+        private void ShowSettings(bool CommsOnly)
+        {
+            if (CommsOnly) userSettings.ShowDialog_CommsOnly(); else userSettings.ShowDialog();
+            mbManager.updateSerialSettings(userSettings);
+        }
+
+        /// <summary>
+        /// Lua's DM_DirectMBWrite: writes one value to the unit straight away.
+        /// </summary>
+        private Result.Result DirectMBWrite(DataItem DI, decimal ValueToWrite)
+        {
+            mbManager.ModbusConnect();
+            try
+            {
+                return mbManager.writeModbus(DI, ValueToWrite);
+            }
+            finally
+            {
+                mbManager.ModbusDisConnect();
+            }
+        }
+
+        #endregion
+
+        #region Layout
+
+        /// <summary>
+        /// Applies the layout's WindowStyle: title, client size and the driver image shown at the
+        /// right of the menu bar.
+        /// </summary>
+        public void SetupWindow(XElement WindowStyle, iDevicePlugin DeviceToUse)
+        {
+            XMLHelper.ConfigureForm(this, WindowStyle);
+            productImageName = XMLHelper.GetElementString(WindowStyle, "Image", true);
+            productImage.Image = (productImageName == "") ? null : DeviceToUse.getResourceImage(productImageName);
+        }
+
+        /// <summary>
+        /// Writes the elements SetupWindow reads.
+        /// </summary>
+        public void SaveWindow(XmlWriter XmlWriter)
+        {
+            XmlWriter.WriteElementString("Text", Text);
+            XmlWriter.WriteStartElement("Size");
+            XmlWriter.WriteAttributeString("Width", ClientSize.Width.ToString());
+            XmlWriter.WriteAttributeString("Height", ClientSize.Height.ToString());
+            XmlWriter.WriteEndElement();
+            if (productImageName != "") XmlWriter.WriteElementString("Image", productImageName);
+        }
+
+        #endregion
+    }
+}
