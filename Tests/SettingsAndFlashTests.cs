@@ -32,6 +32,9 @@ namespace Tests
         public void Dispose()
         {
             forms.ForEach(f => f.Dispose());
+            // Later tests start the configurator, which reads the languages from these settings.
+            File.Delete(SettingsFile);
+            LanguageContainer.CC_Selected_Language = LanguageContainer.DD_Selected_Language = "English";
         }
 
         private FormUserSettings Open(bool show = false)

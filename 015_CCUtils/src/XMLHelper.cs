@@ -205,6 +205,22 @@ namespace CCUtils
             Writer.WriteEndElement();
         }
 
+        public static void WriteElementLocation(XmlWriter Writer, Point Location)
+        {
+            Writer.WriteStartElement("Location");
+            Writer.WriteAttributeString("X", Location.X.ToString(CultureInfo.InvariantCulture));
+            Writer.WriteAttributeString("Y", Location.Y.ToString(CultureInfo.InvariantCulture));
+            Writer.WriteEndElement();
+        }
+
+        public static void WriteElementSize(XmlWriter Writer, Size Size)
+        {
+            Writer.WriteStartElement("Size");
+            Writer.WriteAttributeString("Width", Size.Width.ToString(CultureInfo.InvariantCulture));
+            Writer.WriteAttributeString("Height", Size.Height.ToString(CultureInfo.InvariantCulture));
+            Writer.WriteEndElement();
+        }
+
         public static void WriteElementAndAttributes(XmlWriter Writer, string ElementName, string AttributeName, string Value)
         {
             Writer.WriteStartElement(ElementName);

@@ -94,10 +94,7 @@ namespace SectionListPlugin
         {
             xmlWriter.WriteStartElement("SectionList");
             xmlWriter.WriteElementString("Name", Name);
-            xmlWriter.WriteStartElement("Location");
-            xmlWriter.WriteAttributeString("X", Location.X.ToString());
-            xmlWriter.WriteAttributeString("Y", Location.Y.ToString());
-            xmlWriter.WriteEndElement();
+            CCUtils.XMLHelper.WriteElementLocation(xmlWriter, Location);
             xmlWriter.WriteStartElement("Sections");
             foreach (string name in sectionRefs) xmlWriter.WriteElementString("Section", name);
             xmlWriter.WriteEndElement();

@@ -114,6 +114,7 @@ namespace MiveNix
                 xmlWriter.WriteElementString("Text", Text.ToString());
                 xmlWriter.WriteElementString("Tip", label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", this.Comment);
+                CCUtils.XMLHelper.WriteElementLocation(xmlWriter, Location);
 
                 // finish
                 xmlWriter.WriteEndElement();

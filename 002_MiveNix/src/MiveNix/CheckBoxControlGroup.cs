@@ -165,6 +165,7 @@ namespace MiveNix
                 xmlWriter.WriteElementString("Text", Text.ToString());
                 xmlWriter.WriteElementString("Tip", label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", Comment);
+                CCUtils.XMLHelper.WriteLinkedData(xmlWriter, LinkedDataItem.Group, LinkedDataItem.Name);
                 xmlWriter.WriteEndElement();
             }
             catch (Exception ex)

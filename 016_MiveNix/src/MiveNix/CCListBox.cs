@@ -206,6 +206,13 @@ namespace MiveNix
             }
         }
 
+        /// <summary>
+        /// Wizard steps are not part of the main window's saved layout, so nothing is written.
+        /// </summary>
+        public override void WriteSettingsXML(System.Xml.XmlWriter xmlWriter)
+        {
+        }
+
         private void listBox_Enter(object sender, EventArgs e)
         {
             UpdateHelpBrowser();

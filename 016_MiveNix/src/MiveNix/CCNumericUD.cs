@@ -79,6 +79,13 @@ namespace MiveNix
             numericUpDown.ForeColor = (GetLinkedData_Status() == Status.Valid) ? ControlColours.StandardColour : ControlColours.InvalidColour;
         }
 
+        /// <summary>
+        /// Wizard steps are not part of the main window's saved layout, so nothing is written.
+        /// </summary>
+        public override void WriteSettingsXML(System.Xml.XmlWriter xmlWriter)
+        {
+        }
+
         private void numericUpDown_ValueChanged(object sender, EventArgs e)
         {
             SetLinkedData_Decimal(numericUpDown.Value);

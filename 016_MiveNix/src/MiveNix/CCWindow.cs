@@ -206,10 +206,7 @@ namespace MiveNix
         public void SaveWindow(XmlWriter XmlWriter)
         {
             XmlWriter.WriteElementString("Text", Text);
-            XmlWriter.WriteStartElement("Size");
-            XmlWriter.WriteAttributeString("Width", ClientSize.Width.ToString());
-            XmlWriter.WriteAttributeString("Height", ClientSize.Height.ToString());
-            XmlWriter.WriteEndElement();
+            XMLHelper.WriteElementSize(XmlWriter, ClientSize);
             if (productImageName != "") XmlWriter.WriteElementString("Image", productImageName);
         }
 

@@ -149,6 +149,14 @@ namespace MiveNix
             try
             {
                 xmlWriter.WriteStartElement("PanelControlList");
+                xmlWriter.WriteElementString("Name", Name);
+                xmlWriter.WriteElementString("Text", Text);
+                xmlWriter.WriteElementString("Comment", Comment);
+                XMLHelper.WriteElementSize(xmlWriter, Size);
+                XMLHelper.WriteElementLocation(xmlWriter, Location);
+                xmlWriter.WriteStartElement("ControlList");
+                foreach (string name in ControlNames) xmlWriter.WriteElementString("Control", name);
+                xmlWriter.WriteEndElement();
             }
             catch (Exception e)
             {

@@ -166,6 +166,16 @@ namespace MiveNix
                 xmlWriter.WriteElementString("Text", this.Text.ToString());
                 xmlWriter.WriteElementString("Tip", this.label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", this.Comment);
+                XMLHelper.WriteElementLocation(xmlWriter, Location);
+                xmlWriter.WriteStartElement("EnumList");
+                foreach (RadioButton rb in controlList)
+                {
+                    xmlWriter.WriteStartElement("Enum");
+                    xmlWriter.WriteAttributeString("value", rb.Tag.ToString());
+                    xmlWriter.WriteAttributeString("Text", rb.Text);
+                    xmlWriter.WriteEndElement();
+                }
+                xmlWriter.WriteEndElement();
 
                 xmlWriter.WriteEndElement();
 

@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using DataController;
+using MiveNix;
+using Modbus;
+using UserCommSettings;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Answers the configurator's modal dialogs while a job runs: closes the progress dialog once
+    /// its worker is done (keeping its error text) and message boxes (keeping their captions).
+    /// </summary>
+    internal class DialogWatcher : IDisposable
+    {
+        public readonly List<string> ProgressErrors = new List<string>();
+        public readonly List<string> MessageCaptions = new List<string>();
+        public Action<FormUserSettings> AnswerSettings;
+        private readonly Timer timer = new Timer { Interval = 50 };
+
+        public DialogWatcher()
+        {
+            timer.Tick += (s, e) => Answer();
+            timer.Start();
+        }
+
+        private void Answer()
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+            {
+                ModbusProgressForm progress = form as ModbusProgressForm;
+                FormUserSettings settings = form as FormUserSettings;
+                if (progress != null && !Worker(progress).IsBusy && progress.CloseButton_Enabled)
+                {
+                    ProgressErrors.Add(Configurator.Part<TextBox>(progress).Text);
+                    progress.Close();
+                }
+                else if (form.GetType().Name.Contains("MessageBox"))
+                {
+                    MessageCaptions.Add(form.Text);
+                    form.Close();
+                }
+                else if (settings != null && AnswerSettings != null)
+                {
+                    Action<FormUserSettings> answer = AnswerSettings;
+                    AnswerSettings = null;
+                    answer(settings);
+                }
+            }
+        }
+
+        private static BackgroundWorker Worker(ModbusProgressForm progress)
+        {
+            return (BackgroundWorker)typeof(ModbusProgressForm).GetField("backgroundWorker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(progress);
+        }
+
+        /// <summary>Runs a menu job to its end, with the worker's last events handled.</summary>
+        public void Run(CCWindow window, string menuID)
+        {
+            Configurator.Menu(window, menuID).PerformClick();
+            for (int i = 0; i < 5; i++) Application.DoEvents();
+        }
+
+        public void Dispose()
+        {
+            timer.Stop();
+            timer.Dispose();
+        }
+    }
+
+    public class UnitJobTests : IDisposable
+    {
+        private const string Rail = "MaxVU_Rail_DeviceDriver";
+        private ModbusStandIn unit = ModbusStandIn.Attach("COM1");
+        private readonly DialogWatcher dialogs = new DialogWatcher();
+
+        public UnitJobTests()
+        {
+            unit.LoadRegisters(Path.Combine("TestData", "Registers", Rail + ".registers"));
+        }
+
+        public void Dispose()
+        {
+            dialogs.Dispose();
+            ModbusStandIn.Detach("COM1");
+        }
+
+        private static DataItem Item(CCWindow window, string name)
+        {
+            return Configurator.Find<CCBaseControl>(window, "cbMode").DataManagerHandle.FindDataItem(name);
+        }
+
+        [Fact]
+        public void WriteAllThenReadAllBringsTheWrittenValuesBack()
+        {
+            CCWindow window = Configurator.Open(Rail);
+            Item(window, "Control.Setpoint").SetCurrentValueAndCommit(150);
+            Item(window, "Control.Mode").SetCurrentValueAndCommit(2);
+
+            dialogs.Run(window, "Menu_WriteAll");
+            Assert.Equal(1500, unit.Registers[21]);     // the download rule sends tenths
+            Assert.Equal(2, unit.Registers[20]);
+            Assert.DoesNotContain(unit.Writes, w => w.Key == 10);   // read-only items are not written
+
+            Item(window, "Control.Setpoint").SetCurrentValueAndCommit(20);
+            Item(window, "Control.Mode").SetCurrentValueAndCommit(0);
+            dialogs.Run(window, "Menu_ReadAll");
+            Assert.Equal(150m, Item(window, "Control.Setpoint").GetCurrentValue());
+            Assert.Equal(2m, Item(window, "Control.Mode").GetCurrentValue());
+            Assert.Equal(10012m, Item(window, "UnitInfo.FirmwareBuild").GetCurrentValue());
+            Assert.All(dialogs.ProgressErrors, e => Assert.Equal("", e));
+            window.Close();
+        }
+
+        [Fact]
+        public void ReadUnitTypeAcceptsTheMatchingUnitAndRejectsOthers()
+        {
+            CCWindow window = Configurator.Open(Rail);
+            dialogs.Run(window, "Menu_ReadUnitType");
+            Assert.Equal(10012m, Item(window, "UnitInfo.FirmwareBuild").GetCurrentValue());
+            Assert.Empty(dialogs.MessageCaptions);
+
+            // Rail standard firmware in a unit whose variant says extrusion.
+            unit.Registers[1] = 0;
+            dialogs.Run(window, "Menu_ReadUnitType");
+            Assert.Equal(new[] { "Unit Type Mismatch" }, dialogs.MessageCaptions);
+
+            // Rail extrusion firmware: another family. The application then restarts; here the
+            // relaunched runner only prints Mono's version.
+            unit.Registers[10] = 11003;
+            Environment.SetEnvironmentVariable("MONO_ENV_OPTIONS", "--version");
+            try
+            {
+                dialogs.Run(window, "Menu_ReadUnitType");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MONO_ENV_OPTIONS", null);
+            }
+            Assert.Equal(new[] { "Unit Type Mismatch", "Wrong Driver" }, dialogs.MessageCaptions);
+        }
+
+        [Fact]
+        public void AReadOnAPortWithNoDeviceShowsTheErrorAndKeepsTheValues()
+        {
+            ModbusStandIn.Detach("COM1");
+            CCWindow window = Configurator.Open(Rail);
+            dialogs.Run(window, "Menu_ReadAll");
+            Assert.Contains("ModbusAddress : 21 - NotConnected", dialogs.ProgressErrors.Single());
+            Assert.Equal(100m, Item(window, "Control.Setpoint").GetCurrentValue());
+            Assert.Equal(10000m, Item(window, "UnitInfo.FirmwareBuild").GetCurrentValue());
+            window.Close();
+        }
+
+        [Fact]
+        public void TheCommsSettingsChooseThePortTheUnitIsReadFrom()
+        {
+            ModbusStandIn.Detach("COM1");
+            unit = ModbusStandIn.Attach("COM5");
+            unit.LoadRegisters(Path.Combine("TestData", "Registers", Rail + ".registers"));
+            string settingsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Application.ProductName, "Settings.xml");
+            try
+            {
+                CCWindow window = Configurator.Open(Rail);
+                dialogs.AnswerSettings = settings =>
+                {
+                    Assert.False(Configurator.Descendants(settings).OfType<TabControl>().Single().TabPages.Cast<TabPage>().Any(t => t.Text == "General"));
+                    Configurator.Find<ComboBox>(settings, "cmbPort").Text = "COM5";
+                    Configurator.Part<Button>(settings, b => b.Text == "OK").PerformClick();
+                };
+                dialogs.Run(window, "Menu_CommsSettings");
+                dialogs.Run(window, "Menu_ReadAll");
+                Assert.Equal(10012m, Item(window, "UnitInfo.FirmwareBuild").GetCurrentValue());
+                window.Close();
+            }
+            finally
+            {
+                ModbusStandIn.Detach("COM5");
+                File.Delete(settingsFile);
+            }
+        }
+
+        [Fact]
+        public void LuaDirectWritesGoToTheUnitThroughTheModbusManager()
+        {
+            CCWindow window = Configurator.Open(Rail);
+            Configurator.Find<CCBaseControl>(window, "cbMode").DataManagerHandle.DM_DirectMBWrite("Control.Action", 1);
+            Assert.Equal(1, unit.Registers[22]);
+            window.Close();
+        }
+
+        [Fact]
+        public void TheSavedLayoutLoadsBackWithTheSameControls()
+        {
+            CCWindow window = Configurator.Open(Rail);
+            Dictionary<string, Type> saved = Configurator.Descendants(window).OfType<CCBaseControl>()
+                .Where(c => c.Name != "" && !(c is SectionHeader)).ToDictionary(c => c.Name, c => c.GetType());
+            dialogs.Run(window, "Menu_SaveLayout");
+            window.Close();
+
+            CCWindow reloaded = Configurator.OpenWithLayout(Rail, XDocument.Load("A_GUI_Writer_Test.xml"));
+            Assert.Equal("MaxVU Rail Standard", reloaded.Text);
+            foreach (KeyValuePair<string, Type> control in saved)
+                Assert.Equal(control.Value, Configurator.Find<CCBaseControl>(reloaded, control.Key).GetType());
+            Assert.Equal(2, Configurator.Descendants(reloaded).OfType<SectionHeader>().Count());
+            Assert.Equal(2, Configurator.Descendants(Configurator.Find<Control>(reloaded, "rgAction")).OfType<RadioButton>().Count());
+            Assert.Empty(DebugControls.DevMessageWindow.Messages.Where(m => !m.Contains("RadioGroupControl")));
+            reloaded.Close();
+        }
+
+        [Fact]
+        public void ThePrintedListHoldsEachGroupAndEachItemsAddressAndValue()
+        {
+            CCWindow window = Configurator.Open(Rail);
+            DataManager data = Configurator.Find<CCBaseControl>(window, "cbMode").DataManagerHandle;
+            Type print = typeof(CCWindow).Assembly.GetType("MiveNix.Print");
+            string text = (string)print.GetMethod("getParameterList", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Activator.CreateInstance(print, true), new object[] { data });
+            string[] lines = text.Split('\n');
+
+            foreach (DataGroup group in data.DataGroupList)
+                Assert.Contains(group.Name, lines);
+            Assert.Contains(lines, l => l.StartsWith("0021") && l.Contains(" 100 ") && l.EndsWith("Setpoint"));
+            Assert.Contains(lines, l => l.StartsWith("0020") && l.Contains("1 (Heat)") && l.EndsWith("Mode"));
+            Assert.Equal(data.GetDataItemCount(), lines.Count(l => l.Length > 4 && char.IsDigit(l[0])));
+            window.Close();
+        }
+    }
+}
