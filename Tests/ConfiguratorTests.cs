@@ -32,12 +32,17 @@ namespace Tests
                          .First(i => i.Text == text);
         }
 
+        public static ToolStripItem DriverItem(CCWindow window, string driverFolder)
+        {
+            return Menu(window, "Menu_OpenDriver").DropDownItems.OfType<ToolStripItem>()
+                .First(i => ((iDevicePlugin)i.Tag).Filename == driverFolder);
+        }
+
         /// <summary>Opens a driver from the File menu, as the user does.</summary>
         public static CCWindow Open(string driverFolder)
         {
             CCWindow window = Start();
-            Menu(window, "Menu_OpenDriver").DropDownItems.OfType<ToolStripItem>()
-                .First(i => ((iDevicePlugin)i.Tag).Filename == driverFolder).PerformClick();
+            DriverItem(window, driverFolder).PerformClick();
             Application.DoEvents();
             return window;
         }
@@ -46,8 +51,7 @@ namespace Tests
         public static CCWindow OpenWithLayout(string driverFolder, XDocument layout)
         {
             CCWindow window = Start();
-            iDevicePlugin driver = (iDevicePlugin)Menu(window, "Menu_OpenDriver").DropDownItems.OfType<ToolStripItem>()
-                .First(i => ((iDevicePlugin)i.Tag).Filename == driverFolder).Tag;
+            iDevicePlugin driver = (iDevicePlugin)DriverItem(window, driverFolder).Tag;
             typeof(CCWindow).GetMethod("OpenDriver", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(window, new object[] { new LayoutDriver(driver, layout) });
             Application.DoEvents();
@@ -183,7 +187,7 @@ namespace Tests
         public void AnUnknownControlTypeOrDataItemIsReportedAndTheRestLoads()
         {
             CCWindow probe = Configurator.Start();
-            iDevicePlugin driver = (iDevicePlugin)Configurator.Menu(probe, "Menu_OpenDriver").DropDownItems[0].Tag;
+            iDevicePlugin driver = (iDevicePlugin)Configurator.DriverItem(probe, Rail).Tag;
             probe.Close();
             XDocument layout = driver.getXML_GUI_ToRead();
             XElement main = layout.Root.Element("MainWindow");
