@@ -64,6 +64,33 @@ namespace Tests
         }
 
         [Fact]
+        public void LimitsSpecialValueEnumValidityAndExtraAttributesDecideTheStatus()
+        {
+            DataManager manager = Load("KnockOn.xml", "KnockOn.lua");
+            DataItem setpoint = manager.FindDataItem("Control.Setpoint");
+            DataItem mode = manager.FindDataItem("Control.Mode");
+
+            setpoint.SetValueLimits(new Limits { Lower = 0, Upper = 100, Special = -1, SpecialEnabled = true });
+            Assert.Equal(Status.Valid, setpoint.SetCurrentValue(-1, true));
+            Assert.Equal(Status.Invalid, setpoint.SetCurrentValue(-2, true));
+            Assert.Equal(Status.Valid, setpoint.SetCurrentValue(100, true));
+            setpoint.setForcedInvalid();
+            Assert.Equal(Status.Invalid, setpoint.GetDataStatus());
+
+            mode.SetEnumValid(2, false);
+            Assert.Equal(Status.Invalid, mode.SetCurrentValue(2, true));
+            Assert.False(mode.isDataValid());
+
+            Assert.True(mode.RegisterEnum(3, "Auto", "Gain=2.5, Label=@Auto mode").Success);
+            Assert.False(mode.RegisterEnum(3, "Again").Success);
+            Assert.False(mode.RegisterEnum(4, "Broken", "NoValue").Success);
+            mode.SetCurrentValue(3, true);
+            Assert.Equal(2.5m, manager.DM_GetSelectedAttributeValue("Control.Mode", "Gain"));
+            Assert.Equal("Auto mode", manager.DM_GetSelectedAttributeString("Control.Mode", "Label"));
+            Assert.Equal(4, mode.enumList.Count);
+        }
+
+        [Fact]
         public void ItemsComeOutGroupByGroupAndTheCountSpansGroups()
         {
             DataManager manager = Load("KnockOn.xml", "KnockOn.lua");
