@@ -45,7 +45,7 @@ namespace Tests
             return settings;
         }
 
-        private static T Find<T>(Control parent, string name) where T : Control
+        internal static T Find<T>(Control parent, string name) where T : Control
         {
             List<Control> found = new List<Control>();
             GetControlTypes.GetControlListType(parent, typeof(T), ref found);
@@ -167,6 +167,35 @@ namespace Tests
             string record = File.ReadAllLines(Sample)[1];
             Assert.Equal(Convert.ToByte(record.Substring(8, 2), 16), BootLoaderLib.FlashImage[0]);
             Assert.Equal(Convert.ToByte(record.Substring(10, 2), 16), BootLoaderLib.FlashImage[1]);
+        }
+
+        [Fact]
+        public void EraseSelectedClearsOnlyTheTickedSectorsBeforeTheWrite()
+        {
+            // The sample fills sectors 0 to 7 (0x8000-0x9FFF); sector 9 is ticked, 8 and 10 are not.
+            using (EraseSelect select = new EraseSelect())
+            {
+                select.Show();
+                foreach (ListViewItem sector in UserSettingsTests.Find<ListView>(select, "lvwMemMap").Items)
+                    sector.Checked = sector.Index == 9;
+                UserSettingsTests.Find<Button>(select, "btnOk").PerformClick();
+            }
+            Assert.False(BootLoaderLib.EraseAllPages);
+            Assert.Equal(1u, BootLoaderLib.SelectedSectorCount);
+            Assert.Equal(9, BootLoaderLib.SelectedSectorList[0]);
+
+            for (int i = 0; i < BootLoaderLib.FlashImage.Length; i++) BootLoaderLib.FlashImage[i] = 0xFF;
+            ProgrammingHelper helper = new ProgrammingHelper(Port, 1, new SerialSettings());
+            ProgrammingHelper.eFIRMARE_CONNECT msg = ProgrammingHelper.eFIRMARE_CONNECT.NONE;
+            Assert.True(helper.FirmwareConnect(Sample, ref msg));
+            Assert.True(helper.BootloaderConnect());
+            Assert.True(helper.startWriteProgram(Sample));
+            helper.Bootloader_Exit();
+            BootLoaderLib.EraseAllPages = true;
+
+            Assert.Equal(Convert.ToByte(File.ReadAllLines(Sample)[1].Substring(8, 2), 16), BootLoaderLib.FlashImage[0]);
+            Assert.All(new[] { 8, 10 }, s => Assert.Equal(0xFF, BootLoaderLib.FlashImage[s * 1024 + 5]));
+            Assert.Equal(0, BootLoaderLib.FlashImage[9 * 1024 + 5]);
         }
 
         [Theory]
