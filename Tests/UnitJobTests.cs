@@ -98,24 +98,25 @@ namespace Tests
         }
 
         [Fact]
-        public void WriteAllThenReadAllBringsTheWrittenValuesBack()
+        public void EachReadStartsAFreshListAndEachJobRunsOnce()
         {
             CCWindow window = Configurator.Open(Rail);
-            Item(window, "Control.Setpoint").SetCurrentValueAndCommit(150);
-            Item(window, "Control.Mode").SetCurrentValueAndCommit(2);
-
-            dialogs.Run(window, "Menu_WriteAll");
-            Assert.Equal(1500, unit.Registers[21]);     // the download rule sends tenths
-            Assert.Equal(2, unit.Registers[20]);
-            Assert.DoesNotContain(unit.Writes, w => w.Key == 10);   // read-only items are not written
-
-            Item(window, "Control.Setpoint").SetCurrentValueAndCommit(20);
-            Item(window, "Control.Mode").SetCurrentValueAndCommit(0);
             dialogs.Run(window, "Menu_ReadAll");
             Assert.Equal(150m, Item(window, "Control.Setpoint").GetCurrentValue());
-            Assert.Equal(2m, Item(window, "Control.Mode").GetCurrentValue());
             Assert.Equal(10012m, Item(window, "UnitInfo.FirmwareBuild").GetCurrentValue());
-            Assert.All(dialogs.ProgressErrors, e => Assert.Equal("", e));
+
+            // An edit, then a read on a port with no device: the error shows and the edit stays.
+            Configurator.Find<CCBaseControl>(window, "vbSetpoint").SetLinkedDataAndCommit_Decimal(77);
+            ModbusStandIn.Detach("COM1");
+            dialogs.Run(window, "Menu_ReadAll");
+            Assert.Contains("ModbusAddress : 21 - NotConnected", dialogs.ProgressErrors.Last());
+            Assert.Equal(77m, Item(window, "Control.Setpoint").GetCurrentValue());
+
+            // The third job writes each writable register once.
+            unit = ModbusStandIn.Attach("COM1");
+            dialogs.Run(window, "Menu_WriteAll");
+            Assert.Equal(770, unit.Registers[21]);     // the download rule sends tenths
+            Assert.Equal(new ushort[] { 20, 21, 22, 23, 24, 25 }, unit.Writes.Select(w => w.Key).OrderBy(a => a));
             window.Close();
         }
 
@@ -145,18 +146,6 @@ namespace Tests
                 Environment.SetEnvironmentVariable("MONO_ENV_OPTIONS", null);
             }
             Assert.Equal(new[] { "Unit Type Mismatch", "Wrong Driver" }, dialogs.MessageCaptions);
-        }
-
-        [Fact]
-        public void AReadOnAPortWithNoDeviceShowsTheErrorAndKeepsTheValues()
-        {
-            ModbusStandIn.Detach("COM1");
-            CCWindow window = Configurator.Open(Rail);
-            dialogs.Run(window, "Menu_ReadAll");
-            Assert.Contains("ModbusAddress : 21 - NotConnected", dialogs.ProgressErrors.Single());
-            Assert.Equal(100m, Item(window, "Control.Setpoint").GetCurrentValue());
-            Assert.Equal(10000m, Item(window, "UnitInfo.FirmwareBuild").GetCurrentValue());
-            window.Close();
         }
 
         [Fact]

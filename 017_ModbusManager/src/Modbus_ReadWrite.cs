@@ -46,6 +46,9 @@ namespace ModbusManager
             this.mbManager = MbManager;
             this.action = eAction.Read_UnitInfo;
             progressForm = new ModbusProgressForm(backgroundWorker);
+            backgroundWorker.DoWork += new DoWorkEventHandler(backgroundWorker_DoWork);
+            backgroundWorker.ProgressChanged += new ProgressChangedEventHandler(backgroundWorker_ProgressChanged);
+            backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(backgroundWorker_Completed);
             progressForm.Form_Title = Language.LanguageContainer.Get_MiveNix_String("79");
             progressForm.CloseButton_Text = Language.LanguageContainer.Get_MiveNix_String("General_Close");
             progressForm.CancelButton_Text = Language.LanguageContainer.Get_MiveNix_String("General_Cancel");
@@ -103,7 +106,7 @@ namespace ModbusManager
             }
             else if (flag == DeviceDriverMatcher.ECompatibilityError.WrongDriver)
             {
-                generateError(loadedFirmware);
+                generateError(selectedDriver, loadedFirmware);
                 return false;
             }
             return true;
@@ -217,9 +220,9 @@ namespace ModbusManager
             }
         }
 
-        private void generateError(string deviceConnected)
+        private void generateError(string driverSelected, string deviceConnected)
         {
-            string message = String.Format(Language.LanguageContainer.Get_MiveNix_String("Wrong_Driver_Sel"), getReadableTypeString(this.dataManager.SelectedDriverString), deviceConnected);
+            string message = String.Format(Language.LanguageContainer.Get_MiveNix_String("Wrong_Driver_Sel"), driverSelected, deviceConnected);
             MessageBox.Show(message, Language.LanguageContainer.Get_MiveNix_String("Wrong_Driver_Title"), MessageBoxButtons.OK);
             // Restarts the application, so the caller's false return is normally never used.
             Application.Restart();
@@ -256,6 +259,7 @@ namespace ModbusManager
         public bool Read_AllParameters(bool AutoCloseIfSuccessful = false)
         {
             action = eAction.Read_All;
+            unitInfoList = new List<UnitInfo>();
             progressForm.Progress_Size = dataManager.GetDataItemCount();
             return Start(AutoCloseIfSuccessful);
         }
@@ -267,10 +271,6 @@ namespace ModbusManager
             return Start(AutoCloseIfSuccessful);
         }
 
-        /// <summary>
-        /// Handlers are added on every call to the same worker, so after several calls each event
-        /// runs once per earlier call.
-        /// </summary>
         private bool Start(bool AutoCloseIfSuccessful = false)
         {
             autoCloseOnSuccess = AutoCloseIfSuccessful;
@@ -278,9 +278,6 @@ namespace ModbusManager
             progressForm.CancelButton_Enabled = true;
             progressForm.CloseButton_Enabled = false;
 
-            backgroundWorker.DoWork += new DoWorkEventHandler(backgroundWorker_DoWork);
-            backgroundWorker.ProgressChanged += new ProgressChangedEventHandler(backgroundWorker_ProgressChanged);
-            backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(backgroundWorker_Completed);
             backgroundWorker.WorkerReportsProgress = true;
             backgroundWorker.WorkerSupportsCancellation = true;
             backgroundWorker.RunWorkerAsync();
