@@ -10,7 +10,7 @@ namespace DebugControls
     /// </summary>
     public class DevMessageWindow : Form
     {
-        public static readonly List<string> Messages = new List<string>();
+        private static readonly List<string> messages = new List<string>();
         private static DevMessageWindow openWindow;
         private ListBox listBox = new ListBox();
 
@@ -21,19 +21,37 @@ namespace DebugControls
             listBox.Dock = DockStyle.Fill;
             listBox.HorizontalScrollbar = true;
             Controls.Add(listBox);
-            lock (Messages) listBox.Items.AddRange(Messages.ToArray());
+            lock (messages)
+            {
+                listBox.Items.AddRange(messages.ToArray());
+            }
             openWindow = this;
-            FormClosed += (s, e) => openWindow = null;
+            FormClosed += new FormClosedEventHandler(DevMessageWindow_FormClosed);
         }
 
         public static void AddDevMessage(string Message)
         {
-            lock (Messages) Messages.Add(Message);
+            lock (messages)
+            {
+                messages.Add(Message);
+            }
             Console.WriteLine("DEV: " + Message);
 
             DevMessageWindow window = openWindow;
             if (window != null && window.IsHandleCreated)
-                window.BeginInvoke((Action)(() => window.listBox.Items.Add(Message)));
+            {
+                window.BeginInvoke(new Action<string>(window.AddToList), Message);
+            }
+        }
+
+        private void AddToList(string Message)
+        {
+            listBox.Items.Add(Message);
+        }
+
+        private void DevMessageWindow_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            openWindow = null;
         }
     }
 }

@@ -17,12 +17,28 @@ namespace Tests
     /// <summary>The configurator as Program builds it, on a shown window.</summary>
     internal static class Configurator
     {
+        /// <summary>The Rail driver: its menu text and its folder.</summary>
+        public const string Rail = "1020 Process Controller";
+        public const string RailFolder = "MaxVU_Rail_DeviceDriver";
+        private static int messagesBefore;
+
         public static CCWindow Start()
         {
-            DevMessageWindow.Messages.Clear();
             CCWindow window = new CCWindow(null);
             window.Show();
+            messagesBefore = 0;
+            messagesBefore = Messages(window).Count;
             return window;
+        }
+
+        /// <summary>The developer messages raised since Start, as Tools > Developer Messages lists them.</summary>
+        public static List<string> Messages(CCWindow window)
+        {
+            Menu(window, "Menu_DevMessages").PerformClick();
+            DevMessageWindow shown = Application.OpenForms.OfType<DevMessageWindow>().Last();
+            List<string> messages = Part<ListBox>(shown).Items.Cast<string>().Skip(messagesBefore).ToList();
+            shown.Close();
+            return messages;
         }
 
         public static ToolStripMenuItem Menu(CCWindow window, string textID)
@@ -32,28 +48,33 @@ namespace Tests
                          .First(i => i.Text == text);
         }
 
-        public static ToolStripItem DriverItem(CCWindow window, string driverFolder)
-        {
-            return Menu(window, "Menu_OpenDriver").DropDownItems.OfType<ToolStripItem>()
-                .First(i => ((iDevicePlugin)i.Tag).Filename == driverFolder);
-        }
-
-        /// <summary>Opens a driver from the File menu, as the user does.</summary>
-        public static CCWindow Open(string driverFolder)
+        /// <summary>Opens a driver from the File menu by its name, as the user does.</summary>
+        public static CCWindow Open(string driverName)
         {
             CCWindow window = Start();
-            DriverItem(window, driverFolder).PerformClick();
+            Menu(window, "Menu_OpenDriver").DropDownItems.OfType<ToolStripItem>().Single(i => i.Text == driverName).PerformClick();
             Application.DoEvents();
             return window;
         }
 
-        /// <summary>Opens a driver whose screen layout is replaced, through the same join the menu uses.</summary>
-        public static CCWindow OpenWithLayout(string driverFolder, XDocument layout)
+        /// <summary>The driver of a DeviceDrivers folder, loaded as CCWindow loads it.</summary>
+        public static iDevicePlugin Driver(string driverFolder)
+        {
+            string folder = Path.Combine(Application.StartupPath, "DeviceDrivers", driverFolder);
+            iDevicePlugin driver = (iDevicePlugin)new PluginLoader().LoadPlugins(folder, typeof(iDevicePlugin).Name).Values.Single();
+            driver.Filename = driverFolder;
+            return driver;
+        }
+
+        /// <summary>
+        /// Opens the Rail driver with its screen layout (and, where given, its data and Lua rules)
+        /// replaced, through the join the menu uses.
+        /// </summary>
+        public static CCWindow OpenWithLayout(XDocument layout, XDocument data = null, string lua = null)
         {
             CCWindow window = Start();
-            iDevicePlugin driver = (iDevicePlugin)DriverItem(window, driverFolder).Tag;
             typeof(CCWindow).GetMethod("OpenDriver", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(window, new object[] { new LayoutDriver(driver, layout) });
+                .Invoke(window, new object[] { new LayoutDriver(Driver(RailFolder), layout, data, lua) });
             Application.DoEvents();
             return window;
         }
@@ -90,30 +111,35 @@ namespace Tests
         }
     }
 
-    /// <summary>A real driver with another screen layout.</summary>
+    /// <summary>A real driver with another screen layout, and where given other data and Lua rules.</summary>
     internal class LayoutDriver : iDevicePlugin
     {
         private readonly iDevicePlugin driver;
         private readonly XDocument layout;
+        private readonly XDocument data;
+        private readonly string lua;
 
-        public LayoutDriver(iDevicePlugin Driver, XDocument Layout) { driver = Driver; layout = Layout; Filename = Driver.Filename; }
+        public LayoutDriver(iDevicePlugin Driver, XDocument Layout, XDocument Data, string Lua)
+        {
+            driver = Driver; layout = Layout; data = Data; lua = Lua; Filename = Driver.Filename;
+        }
         public string Filename { get; set; }
         public string GetPluginName() { return driver.GetPluginName(); }
         public string GetPluginVersion() { return driver.GetPluginVersion(); }
         public string GetPluginHistory() { return driver.GetPluginHistory(); }
         public string GetPluginDescription() { return driver.GetPluginDescription(); }
         public string[] getSupportedBrands() { return driver.getSupportedBrands(); }
-        public XDocument getXML_Data_ToRead() { return driver.getXML_Data_ToRead(); }
+        public XDocument getXML_Data_ToRead() { return data ?? driver.getXML_Data_ToRead(); }
         public XDocument getXML_GUI_ToRead() { return layout; }
         public XmlWriter getXML_Data_ToWrite() { return driver.getXML_Data_ToWrite(); }
         public XmlWriter getXML_GUI_ToWrite() { return driver.getXML_GUI_ToWrite(); }
-        public string getLUA_ToRead() { return driver.getLUA_ToRead(); }
+        public string getLUA_ToRead() { return lua ?? driver.getLUA_ToRead(); }
         public System.Drawing.Bitmap getResourceImage(string ResourceName) { return driver.getResourceImage(ResourceName); }
     }
 
     public class ConfiguratorTests
     {
-        private const string Rail = "MaxVU_Rail_DeviceDriver";
+        private const string Rail = Configurator.Rail;
 
         [Fact]
         public void OpeningTheDriverBuildsItsSectionsPagesAndControls()
@@ -139,7 +165,7 @@ namespace Tests
             Configurator.Menu(window, "Menu_Wizard").PerformClick();
             Assert.Single(Application.OpenForms.OfType<OptionSelector>().Last().Controls.Find("cbOption2", true));
             Assert.Equal("Mode and setpoint", Configurator.Part<TabPage>(Application.OpenForms.OfType<Wizard>().Last()).Text);
-            Assert.DoesNotContain(DevMessageWindow.Messages, m => !m.Contains("RadioGroupControl"));
+            Assert.DoesNotContain(Configurator.Messages(window), m => !m.Contains("RadioGroupControl"));
             window.Close();
         }
 
@@ -186,18 +212,16 @@ namespace Tests
         [Fact]
         public void AnUnknownControlTypeOrDataItemIsReportedAndTheRestLoads()
         {
-            CCWindow probe = Configurator.Start();
-            iDevicePlugin driver = (iDevicePlugin)Configurator.DriverItem(probe, Rail).Tag;
-            probe.Close();
-            XDocument layout = driver.getXML_GUI_ToRead();
+            XDocument layout = Configurator.Driver(Configurator.RailFolder).getXML_GUI_ToRead();
             XElement main = layout.Root.Element("MainWindow");
             main.Add(new XElement("NoSuchControl", new XElement("Name", "ghost")));
             main.Add(new XElement("ComboBox", new XElement("Name", "cbMissing"), new XElement("Text", "Missing"),
                      new XElement("AssociatedData", new XAttribute("Group", "Control"), new XAttribute("Data", "NoSuchItem"))));
 
-            CCWindow window = Configurator.OpenWithLayout(Rail, layout);
-            Assert.Contains(DevMessageWindow.Messages, m => m.Contains("'NoSuchControl' not found"));
-            Assert.Contains(DevMessageWindow.Messages, m => m.Contains("cbMissing") && m.Contains("NoSuchItem"));
+            CCWindow window = Configurator.OpenWithLayout(layout);
+            List<string> messages = Configurator.Messages(window);
+            Assert.Contains(messages, m => m.Contains("'NoSuchControl' not found"));
+            Assert.Contains(messages, m => m.Contains("cbMissing") && m.Contains("NoSuchItem"));
             Assert.Single(Configurator.Find<Control>(window, "pgControl").Controls.Find("cbMode", true));
             Assert.Single(Configurator.Find<Control>(window, "pgUnit").Controls.Find("tiFirmwareBuild", true));
             window.Close();

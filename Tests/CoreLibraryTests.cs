@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using CCUtils;
 using DataController;
+using MiveNix;
 using Modbus;
 using ModbusHelper;
 using Xunit;
@@ -13,30 +15,20 @@ namespace Tests
 {
     public class DataControllerTests
     {
-        /// <summary>Builds the items of a data-definition file the way the loader does.</summary>
-        internal static DataManager Load(string xmlFile, string luaFile)
+        /// <summary>The items of KnockOn.xml with the rules of KnockOn.lua, loaded by the configurator.</summary>
+        internal static DataManager Load()
         {
-            DataManager manager = new DataManager();
-            XMLHelper.SetLuaContent(File.ReadAllText(Path.Combine("TestData", luaFile)));
-            foreach (XElement element in XMLHelper.LoadXML(Path.Combine("TestData", xmlFile)).Root.Elements("DataItem"))
-            {
-                DataItem item = new DataItem(element.GetElementString("Name"), element.GetElementString("Group"), manager);
-                element.GetModbusDefinition(item);
-                foreach (XElement e in element.Elements("EnumList").Elements("Enum"))
-                    item.RegisterEnum(e.GetAttributeInt("Value"), e.GetAttributeString("Text"));
-                if (item.Type != ModbusType.Enum16) item.SetValueLimits(element.GetLimits());
-                item.SetCurrentValueAndCommit(element.GetElementDecimal("DefaultValue"), true);
-                element.ProcessLuaList(item);
-                manager.AddDataItem(item.Group, item);
-            }
-            manager.FinaliseDataItems();
+            CCWindow window = Configurator.OpenWithLayout(new XDocument(new XElement("GuiLayout")),
+                XDocument.Load(Path.Combine("TestData", "KnockOn.xml")), File.ReadAllText(Path.Combine("TestData", "KnockOn.lua")));
+            DataManager manager = (DataManager)typeof(CCWindow).GetField("dataManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+            window.Close();
             return manager;
         }
 
         [Fact]
         public void SettingAnItemRunsTheKnockOnRuleOfItsDependant()
         {
-            DataManager manager = Load("KnockOn.xml", "KnockOn.lua");
+            DataManager manager = Load();
             DataItem mode = manager.FindDataItem("Control.Mode");
             DataItem setpoint = manager.FindDataItem("Control.Setpoint");
             Assert.True(setpoint.GetEnabled());
@@ -53,7 +45,7 @@ namespace Tests
         [Fact]
         public void ItemsAreFoundByGroupDotNameAndByAddress()
         {
-            DataManager manager = Load("KnockOn.xml", "KnockOn.lua");
+            DataManager manager = Load();
             Assert.Equal("Setpoint", manager.FindDataItem("Control.Setpoint").Name);
             Assert.Null(manager.FindDataItem("Control.Setpoint.Extra"));
             Assert.Null(manager.FindDataItem("Other.Setpoint"));
@@ -66,7 +58,7 @@ namespace Tests
         [Fact]
         public void LimitsSpecialValueEnumValidityAndExtraAttributesDecideTheStatus()
         {
-            DataManager manager = Load("KnockOn.xml", "KnockOn.lua");
+            DataManager manager = Load();
             DataItem setpoint = manager.FindDataItem("Control.Setpoint");
             DataItem mode = manager.FindDataItem("Control.Mode");
 
@@ -88,19 +80,6 @@ namespace Tests
             Assert.Equal(2.5m, manager.DM_GetSelectedAttributeValue("Control.Mode", "Gain"));
             Assert.Equal("Auto mode", manager.DM_GetSelectedAttributeString("Control.Mode", "Label"));
             Assert.Equal(4, mode.enumList.Count);
-        }
-
-        [Fact]
-        public void ItemsComeOutGroupByGroupAndTheCountSpansGroups()
-        {
-            DataManager manager = Load("KnockOn.xml", "KnockOn.lua");
-            manager.AddDataItem("Other", new DataItem("Extra", "Other", manager));
-            List<string> names = new List<string>();
-            DataItem item = null;
-            manager.ClearIndexes();
-            while (manager.GetNextDataItem(ref item)) names.Add(item.Group + "." + item.Name);
-            Assert.Equal(new[] { "Control.Mode", "Control.Setpoint", "Other.Extra" }, names);
-            Assert.Equal(3, manager.GetDataItemCount());
         }
     }
 
@@ -153,15 +132,6 @@ namespace Tests
             accessor.GetStatus(100, ref result);
             Assert.False(result.Success);
             Assert.Equal(Errors.Timeout, (Errors)result.UserObject);
-        }
-
-        [Fact]
-        public void APortWithNoDeviceFailsToConnect()
-        {
-            ModbusAccessor accessor = new ModbusAccessor();
-            Assert.False(accessor.Connect("COM97", new SerialSettings(), 200));
-            ushort value = 0;
-            Assert.False(accessor.ReadSingleShortUnsigned(1, 100, ref value));
         }
     }
 

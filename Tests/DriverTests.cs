@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using DebugControls;
 using MiveNix;
 using Modbus;
 using Xunit;
@@ -11,14 +10,14 @@ namespace Tests
     public class DriverTests
     {
         [Theory]
-        [InlineData("MaxVU_Rail_Plastics_DeviceDriver", "pgZone", 11003)]
-        [InlineData("MaxVU_Plastics_DeviceDriver", "pgMeltZone", 7005)]
-        [InlineData("ZendeVo", "pgLimit", 12004)]
-        [InlineData("1030_DIN_Rail_Over_Temperature_Controller", "pgLimit", 12010)]
-        public void EachDriverOpensItsPageAndAcceptsAUnitOfItsFamily(string driver, string page, int firmware)
+        [InlineData("MaxVU - Rail Extrusion", "MaxVU_Rail_Plastics_DeviceDriver", "pgZone", 11003)]
+        [InlineData("MaxVU - Extrusion", "MaxVU_Plastics_DeviceDriver", "pgMeltZone", 7005)]
+        [InlineData("PrireLin - Rail Limiter", "ZendeVo", "pgLimit", 12004)]
+        [InlineData("1030 Over Temperature Controller", "1030_DIN_Rail_Over_Temperature_Controller", "pgLimit", 12010)]
+        public void EachDriverOpensItsPageAndAcceptsAUnitOfItsFamily(string driver, string folder, string page, int firmware)
         {
             ModbusStandIn unit = ModbusStandIn.Attach("COM1");
-            unit.LoadRegisters(Path.Combine("TestData", "Registers", driver + ".registers"));
+            unit.LoadRegisters(Path.Combine("TestData", "Registers", folder + ".registers"));
             try
             {
                 using (DialogWatcher dialogs = new DialogWatcher())
@@ -28,7 +27,7 @@ namespace Tests
                     Assert.True(pageControl.Visible);
                     Assert.Equal(5, Configurator.Descendants(pageControl).OfType<CCBaseControl>().Count(c => c.LinkedDataExists()));
                     Assert.Single(Configurator.Descendants(window).OfType<SectionHeader>());
-                    Assert.Empty(DevMessageWindow.Messages);
+                    Assert.Empty(Configurator.Messages(window));
 
                     dialogs.Run(window, "Menu_ReadUnitType");
                     CCBaseControl firmwareBuild = Configurator.Find<CCBaseControl>(window, "tiFirmwareBuild");

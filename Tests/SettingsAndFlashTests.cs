@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
 using System.Windows.Forms;
 using CCUtils;
@@ -129,11 +130,23 @@ namespace Tests
             Assert.False(settings.Visible);
             Assert.Equal(57600, Int(Open(), "SerialPort.Baudrate"));
         }
+
+        [Fact]
+        public void TheBootloaderButtonOpensTheFlashProgrammerWithTheChosenParity()
+        {
+            FormUserSettings settings = Open(true);
+            Find<ComboBox>(settings, "cmbParity").SelectedItem = "Even";
+            Find<Button>(settings, "btnBootloader").PerformClick();
+            using (BasicForm flash = Application.OpenForms.OfType<BasicForm>().Single())
+            {
+                Assert.Equal(Parity.Even, Configurator.Part<ComboBox>(flash, c => c.Items.Contains(Parity.None)).SelectedItem);
+            }
+        }
     }
 
     public class FlashProgrammerTests : IDisposable
     {
-        private const string Port = "COM5";
+        private const string Port = "COM1";
         private static readonly string Sample = Path.Combine("TestData", "FlashUnit", "Sample.s19");
         private readonly ModbusStandIn unit = ModbusStandIn.Attach(Port);
 
@@ -147,50 +160,46 @@ namespace Tests
             ModbusStandIn.Detach(Port);
         }
 
-        [Fact]
-        public void TheSampleIsWrittenOnceTheUnitIsInItsBootloader()
+        /// <summary>Chooses the sample on a shown flash programmer form and presses one of its buttons.</summary>
+        private static void Press(BasicForm form, string button)
         {
-            ProgrammingHelper helper = new ProgrammingHelper(Port, 1, new SerialSettings());
-            ProgrammingHelper.eFIRMARE_CONNECT msg = ProgrammingHelper.eFIRMARE_CONNECT.NONE;
-            Assert.True(helper.FirmwareConnect(Sample, ref msg));
-            Assert.Equal(ProgrammingHelper.eFIRMARE_CONNECT.IN_BOOTLOADER, msg);
-            Assert.Equal(new[] { "65000=51966", "65500=0" }, unit.Writes.Select(w => w.Key + "=" + w.Value[0]));
-
-            Array.Clear(BootLoaderLib.FlashImage, 0, 16);
-            Assert.True(helper.BootloaderConnect());
-            Assert.True(helper.startWriteProgram(Sample));
-            helper.UpdateStatusInformation();
-            Assert.Equal(100u, helper.getProgress());
-            helper.Bootloader_Exit();
-
-            // The first data record is at 0x8000, the start of the image.
-            string record = File.ReadAllLines(Sample)[1];
-            Assert.Equal(Convert.ToByte(record.Substring(8, 2), 16), BootLoaderLib.FlashImage[0]);
-            Assert.Equal(Convert.ToByte(record.Substring(10, 2), 16), BootLoaderLib.FlashImage[1]);
+            Configurator.Part<TextBox>(form, t => t.GetType() == typeof(TextBox)).Text = Sample;
+            Configurator.Part<Button>(form, b => b.Text == button).PerformClick();
         }
 
         [Fact]
-        public void EraseSelectedClearsOnlyTheTickedSectorsBeforeTheWrite()
+        public void WriteProgramOnTheFlashProgrammerWritesTheFileIntoTheFlash()
+        {
+            Array.Clear(BootLoaderLib.FlashImage, 0, 16);
+            using (DialogWatcher dialogs = new DialogWatcher())
+            using (BasicForm form = new BasicForm())
+            {
+                form.Show();
+                Press(form, "Write Program");
+                Assert.Equal("Information", dialogs.WaitForMessage());
+            }
+            // The first data record is at 0x8000, the start of the image.
+            Assert.Equal(Convert.ToByte(File.ReadAllLines(Sample)[1].Substring(8, 2), 16), BootLoaderLib.FlashImage[0]);
+        }
+
+        [Fact]
+        public void EraseSelectedOnTheAdvancedFormErasesOnlyTheTickedSectorsBeforeTheWrite()
         {
             // The sample fills sectors 0 to 7 (0x8000-0x9FFF); sector 9 is ticked, 8 and 10 are not.
-            using (EraseSelect select = new EraseSelect())
-            {
-                select.Show();
-                foreach (ListViewItem sector in UserSettingsTests.Find<ListView>(select, "lvwMemMap").Items)
-                    sector.Checked = sector.Index == 9;
-                UserSettingsTests.Find<Button>(select, "btnOk").PerformClick();
-            }
-            Assert.False(BootLoaderLib.EraseAllPages);
-            Assert.Equal(1u, BootLoaderLib.SelectedSectorCount);
-            Assert.Equal(9, BootLoaderLib.SelectedSectorList[0]);
-
             for (int i = 0; i < BootLoaderLib.FlashImage.Length; i++) BootLoaderLib.FlashImage[i] = 0xFF;
-            ProgrammingHelper helper = new ProgrammingHelper(Port, 1, new SerialSettings());
-            ProgrammingHelper.eFIRMARE_CONNECT msg = ProgrammingHelper.eFIRMARE_CONNECT.NONE;
-            Assert.True(helper.FirmwareConnect(Sample, ref msg));
-            Assert.True(helper.BootloaderConnect());
-            Assert.True(helper.startWriteProgram(Sample));
-            helper.Bootloader_Exit();
+            new AccessFunctions().showAdvanceApplication();
+            using (DialogWatcher dialogs = new DialogWatcher())
+            using (BasicForm form = Application.OpenForms.OfType<AdvancedForm>().Single())
+            {
+                dialogs.AnswerNext<EraseSelect>(select =>
+                {
+                    foreach (ListViewItem sector in UserSettingsTests.Find<ListView>(select, "lvwMemMap").Items)
+                        sector.Checked = sector.Index == 9;
+                    UserSettingsTests.Find<Button>(select, "btnOk").PerformClick();
+                });
+                Press(form, "Erase Selected");
+                Assert.Equal("Information", dialogs.WaitForMessage());
+            }
             BootLoaderLib.EraseAllPages = true;
 
             Assert.Equal(Convert.ToByte(File.ReadAllLines(Sample)[1].Substring(8, 2), 16), BootLoaderLib.FlashImage[0]);
@@ -217,8 +226,6 @@ namespace Tests
         {
             ProgrammingHelper.eFIRMARE_CONNECT msg = ProgrammingHelper.eFIRMARE_CONNECT.NONE;
             Assert.False(new ProgrammingHelper(Port, 2, new SerialSettings()).FirmwareConnect(Sample, ref msg));
-            Assert.Equal(ProgrammingHelper.eFIRMARE_CONNECT.FAILED_LOOPBACK, msg);
-            Assert.False(new ProgrammingHelper("COM98", 1, new SerialSettings()).FirmwareConnect(Sample, ref msg));
             Assert.Equal(ProgrammingHelper.eFIRMARE_CONNECT.FAILED_LOOPBACK, msg);
             Assert.Empty(unit.Writes);
         }

@@ -22,7 +22,8 @@ namespace Tests
     {
         public readonly List<string> ProgressErrors = new List<string>();
         public readonly List<string> MessageCaptions = new List<string>();
-        public Action<FormUserSettings> AnswerSettings;
+        private Type answerType;
+        private Action<Form> answer;
         private readonly Timer timer = new Timer { Interval = 50 };
 
         public DialogWatcher()
@@ -36,7 +37,6 @@ namespace Tests
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
             {
                 ModbusProgressForm progress = form as ModbusProgressForm;
-                FormUserSettings settings = form as FormUserSettings;
                 if (progress != null && !Worker(progress).IsBusy && progress.CloseButton_Enabled)
                 {
                     ProgressErrors.Add(Configurator.Part<TextBox>(progress).Text);
@@ -47,13 +47,32 @@ namespace Tests
                     MessageCaptions.Add(form.Text);
                     form.Close();
                 }
-                else if (settings != null && AnswerSettings != null)
+                else if (answer != null && answerType.IsInstanceOfType(form))
                 {
-                    Action<FormUserSettings> answer = AnswerSettings;
-                    AnswerSettings = null;
-                    answer(settings);
+                    Action<Form> answerNow = answer;
+                    answer = null;
+                    answerNow(form);
                 }
             }
+        }
+
+        /// <summary>Answers the next dialog of type T once it shows.</summary>
+        public void AnswerNext<T>(Action<T> answerDialog) where T : Form
+        {
+            answerType = typeof(T);
+            answer = form => answerDialog((T)form);
+        }
+
+        /// <summary>Lets the program run until a message box has been answered.</summary>
+        public string WaitForMessage()
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (MessageCaptions.Count == 0 && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            return MessageCaptions.Single();
         }
 
         private static BackgroundWorker Worker(ModbusProgressForm progress)
@@ -77,13 +96,13 @@ namespace Tests
 
     public class UnitJobTests : IDisposable
     {
-        private const string Rail = "MaxVU_Rail_DeviceDriver";
+        private const string Rail = Configurator.Rail;
         private ModbusStandIn unit = ModbusStandIn.Attach("COM1");
         private readonly DialogWatcher dialogs = new DialogWatcher();
 
         public UnitJobTests()
         {
-            unit.LoadRegisters(Path.Combine("TestData", "Registers", Rail + ".registers"));
+            unit.LoadRegisters(Path.Combine("TestData", "Registers", Configurator.RailFolder + ".registers"));
         }
 
         public void Dispose()
@@ -153,17 +172,17 @@ namespace Tests
         {
             ModbusStandIn.Detach("COM1");
             unit = ModbusStandIn.Attach("COM5");
-            unit.LoadRegisters(Path.Combine("TestData", "Registers", Rail + ".registers"));
+            unit.LoadRegisters(Path.Combine("TestData", "Registers", Configurator.RailFolder + ".registers"));
             string settingsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Application.ProductName, "Settings.xml");
             try
             {
                 CCWindow window = Configurator.Open(Rail);
-                dialogs.AnswerSettings = settings =>
+                dialogs.AnswerNext<FormUserSettings>(settings =>
                 {
                     Assert.False(Configurator.Descendants(settings).OfType<TabControl>().Single().TabPages.Cast<TabPage>().Any(t => t.Text == "General"));
                     Configurator.Find<ComboBox>(settings, "cmbPort").Text = "COM5";
                     Configurator.Part<Button>(settings, b => b.Text == "OK").PerformClick();
-                };
+                });
                 dialogs.Run(window, "Menu_CommsSettings");
                 dialogs.Run(window, "Menu_ReadAll");
                 Assert.Equal(10012m, Item(window, "UnitInfo.FirmwareBuild").GetCurrentValue());
@@ -194,13 +213,13 @@ namespace Tests
             dialogs.Run(window, "Menu_SaveLayout");
             window.Close();
 
-            CCWindow reloaded = Configurator.OpenWithLayout(Rail, XDocument.Load("A_GUI_Writer_Test.xml"));
+            CCWindow reloaded = Configurator.OpenWithLayout(XDocument.Load("A_GUI_Writer_Test.xml"));
             Assert.Equal("MaxVU Rail Standard", reloaded.Text);
             foreach (KeyValuePair<string, Type> control in saved)
                 Assert.Equal(control.Value, Configurator.Find<CCBaseControl>(reloaded, control.Key).GetType());
             Assert.Equal(2, Configurator.Descendants(reloaded).OfType<SectionHeader>().Count());
             Assert.Equal(2, Configurator.Descendants(Configurator.Find<Control>(reloaded, "rgAction")).OfType<RadioButton>().Count());
-            Assert.Empty(DebugControls.DevMessageWindow.Messages.Where(m => !m.Contains("RadioGroupControl")));
+            Assert.Empty(Configurator.Messages(reloaded).Where(m => !m.Contains("RadioGroupControl")));
             reloaded.Close();
         }
 

@@ -57,8 +57,12 @@ namespace UserCommSettings
         #region Private Methods
         private static string ReadLanguage(XElement elements, string name, ref bool SaveRequired)
         {
-            string value = CCUtils.XMLHelper.GetAttributeString(elements?.Element(name), "value", true);
-            if (value != "") return value;
+            XElement element = (elements == null) ? null : elements.Element(name);
+            string value = CCUtils.XMLHelper.GetAttributeString(element, "value", true);
+            if (value != "")
+            {
+                return value;
+            }
             SaveRequired = true;
             return DEFAULT_LANGUAGE;
         }
@@ -78,25 +82,34 @@ namespace UserCommSettings
         {
             box.Items.Clear();
             foreach (string name in LanguageContainer.LanguagesAvailable(type).Keys)
+            {
                 box.Items.Add(name);
+            }
             box.SelectedItem = selected;
         }
 
         private void cmbCCLanguage_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (!refreshing && cmbCCLanguage.SelectedItem != null)
+            {
                 LanguageContainer.CC_Selected_Language = (string)cmbCCLanguage.SelectedItem;
+            }
         }
 
         private void cmbDDLanguage_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (!refreshing && cmbDDLanguage.SelectedItem != null)
+            {
                 LanguageContainer.DD_Selected_Language = (string)cmbDDLanguage.SelectedItem;
+            }
         }
 
         private void GeneralSettings_VisibleChanged(object sender, EventArgs e)
         {
-            if (Visible) RefreshLanguageLists();
+            if (Visible)
+            {
+                RefreshLanguageLists();
+            }
         }
         #endregion
 
@@ -117,9 +130,19 @@ namespace UserCommSettings
         {
             Boolean ret_value = true;
             // The stored values, which differ from the selection until the settings are saved.
-            if (Property == "CCLanguage") value = ccLanguage;
-            else if (Property == "DDLanguage") value = ddLanguage;
-            else { ret_value = false; value = null; }
+            if (Property == "CCLanguage")
+            {
+                value = ccLanguage;
+            }
+            else if (Property == "DDLanguage")
+            {
+                value = ddLanguage;
+            }
+            else
+            {
+                ret_value = false;
+                value = null;
+            }
             return ret_value;
         }
 

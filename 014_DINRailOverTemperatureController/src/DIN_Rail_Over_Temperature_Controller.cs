@@ -6,6 +6,7 @@ using System.Collections;
 using System.Resources;
 using System.Windows.Forms;
 using System.Data;
+using Microsoft.Win32;
 using System.IO;
 using System.Xml;
 using System.Xml.Linq;

@@ -135,7 +135,7 @@ namespace ModbusManager
                         break;
 
 
-                    // Types outside the four register kinds fail here without touching the bus.
+                    // Types outside the three register kinds fail here without touching the bus.
                     default:
                         r.ExtraDetails = "Database";
                         r.ErrorMessage = "ModbusAddress : " + DI.Address + " - Datatype of parameter is not defined!";

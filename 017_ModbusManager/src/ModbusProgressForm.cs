@@ -36,21 +36,80 @@ namespace MiveNix
             textBox_Errors.ScrollBars = ScrollBars.Vertical;
             button_Cancel.SetBounds(252, 242, 75, 28);
             button_Close.SetBounds(333, 242, 75, 28);
-            button_Cancel.Click += (s, e) => backgroundWorker.CancelAsync();
-            button_Close.Click += (s, e) => Close();
+            button_Cancel.Click += new EventHandler(button_Cancel_Click);
+            button_Close.Click += new EventHandler(button_Close_Click);
             Controls.AddRange(new Control[] { label_Status, label_Parameter, progressBar, label_Errors, textBox_Errors, button_Cancel, button_Close });
         }
 
-        public string Form_Title { get { return Text; } set { Text = value; } }
-        public string Status_Text { get { return label_Status.Text; } set { label_Status.Text = value; } }
-        public string Parameter_Text { get { return label_Parameter.Text; } set { label_Parameter.Text = value; } }
-        public string Error_Text { get { return label_Errors.Text; } set { label_Errors.Text = value; } }
-        public string CancelButton_Text { get { return button_Cancel.Text; } set { button_Cancel.Text = value; } }
-        public string CloseButton_Text { get { return button_Close.Text; } set { button_Close.Text = value; } }
-        public bool CancelButton_Enabled { get { return button_Cancel.Enabled; } set { button_Cancel.Enabled = value; } }
-        public bool CloseButton_Enabled { get { return button_Close.Enabled; } set { button_Close.Enabled = value; } }
-        public int Progress_Size { get { return progressBar.Maximum; } set { progressBar.Maximum = value; } }
-        public int Progress_Value { get { return progressBar.Value; } set { progressBar.Value = value; } }
+        public string Form_Title
+        {
+            get { return Text; }
+            set { Text = value; }
+        }
+
+        public string Status_Text
+        {
+            get { return label_Status.Text; }
+            set { label_Status.Text = value; }
+        }
+
+        public string Parameter_Text
+        {
+            get { return label_Parameter.Text; }
+            set { label_Parameter.Text = value; }
+        }
+
+        public string Error_Text
+        {
+            get { return label_Errors.Text; }
+            set { label_Errors.Text = value; }
+        }
+
+        public string CancelButton_Text
+        {
+            get { return button_Cancel.Text; }
+            set { button_Cancel.Text = value; }
+        }
+
+        public string CloseButton_Text
+        {
+            get { return button_Close.Text; }
+            set { button_Close.Text = value; }
+        }
+
+        public bool CancelButton_Enabled
+        {
+            get { return button_Cancel.Enabled; }
+            set { button_Cancel.Enabled = value; }
+        }
+
+        public bool CloseButton_Enabled
+        {
+            get { return button_Close.Enabled; }
+            set { button_Close.Enabled = value; }
+        }
+
+        public int Progress_Size
+        {
+            get { return progressBar.Maximum; }
+            set { progressBar.Maximum = value; }
+        }
+
+        public int Progress_Value
+        {
+            get { return progressBar.Value; }
+            set { progressBar.Value = value; }
+        }
+
+        private void button_Cancel_Click(object sender, EventArgs e)
+        {
+            backgroundWorker.CancelAsync();
+        }
+
+        private void button_Close_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
 
         public void ErrorMessage_Add(string Message)
         {

@@ -70,23 +70,50 @@ namespace SectionListPlugin
                 Section section = new Section(page, DataManagerHandle, propertyGridHandle, controlManagerHandle);
                 section.Header.SetBounds(0, y, Width, section.Header.Height);
                 y += section.Header.Height + 2;
-                EventHandler select = (s, e) => SelectSection(section);
-                section.Header.Click += select;
-                foreach (Control part in section.Header.Controls) part.Click += select;
+                section.Header.Click += new EventHandler(header_Click);
+                foreach (Control part in section.Header.Controls)
+                {
+                    part.Click += new EventHandler(header_Click);
+                }
                 Controls.Add(section.Header);
                 sections.Add(section);
             }
             label_Help.SetBounds(0, y + 10, Width, 200);
             Height = label_Help.Bottom;
-            if (sections.Count > 0) SelectSection(sections[0]);
+            if (sections.Count > 0)
+            {
+                SelectSection(sections[0]);
+            }
         }
 
-        public void SelectSection(Section Selected)
+        /// <summary>
+        /// A click on a header, or on a part of it, shows that header's page.
+        /// </summary>
+        private void header_Click(object sender, EventArgs e)
+        {
+            Control clicked = (Control)sender;
+            foreach (Section section in sections)
+            {
+                if (section.Header == clicked || section.Header.Contains(clicked))
+                {
+                    SelectSection(section);
+                }
+            }
+        }
+
+        private void SelectSection(Section Selected)
         {
             foreach (Section section in sections)
             {
                 section.Page.Visible = (section == Selected);
-                if (section == Selected) section.Header.Activate(); else section.Header.Deactivate();
+                if (section == Selected)
+                {
+                    section.Header.Activate();
+                }
+                else
+                {
+                    section.Header.Deactivate();
+                }
             }
         }
 
@@ -96,7 +123,10 @@ namespace SectionListPlugin
             xmlWriter.WriteElementString("Name", Name);
             CCUtils.XMLHelper.WriteElementLocation(xmlWriter, Location);
             xmlWriter.WriteStartElement("Sections");
-            foreach (string name in sectionRefs) xmlWriter.WriteElementString("Section", name);
+            foreach (string name in sectionRefs)
+            {
+                xmlWriter.WriteElementString("Section", name);
+            }
             xmlWriter.WriteEndElement();
             xmlWriter.WriteEndElement();
         }

@@ -26,7 +26,7 @@ namespace MiveNix
             this.PropertyGridHandle = PropertyGridHandle;
             this.dataManagerHandle = DataManagerHandle;
             numericUpDown.Dock = DockStyle.Fill;
-            numericUpDown.Enter += (s, e) => UpdateHelpBrowser();
+            numericUpDown.Enter += new EventHandler(numericUpDown_Enter);
             Controls.Add(numericUpDown);
 
             SetFloatSupport();
@@ -47,7 +47,7 @@ namespace MiveNix
         public override void RefreshControlWithData()
         {
             // Detached while the box is set up, so loading the value does not write it back.
-            numericUpDown.ValueChanged -= numericUpDown_ValueChanged;
+            numericUpDown.ValueChanged -= new EventHandler(numericUpDown_ValueChanged);
 
             if (!LinkedDataExists())
             {
@@ -67,10 +67,12 @@ namespace MiveNix
 
             Control rangeInfo = (Parent == null || RangeInfoControlName == "") ? null : Parent.Controls[RangeInfoControlName];
             if (rangeInfo != null)
+            {
                 rangeInfo.Text = limits.Lower + " ... " + limits.Upper;
+            }
 
             EnableControl(GetLinkedData_Enabled());
-            numericUpDown.ValueChanged += numericUpDown_ValueChanged;
+            numericUpDown.ValueChanged += new EventHandler(numericUpDown_ValueChanged);
         }
 
         public override void EnableControl(bool Enable)
@@ -95,7 +97,7 @@ namespace MiveNix
         /// <summary>
         /// Shows the page named by the item's URLHelp attribute, as CCListBox does.
         /// </summary>
-        private void UpdateHelpBrowser()
+        private void numericUpDown_Enter(object sender, EventArgs e)
         {
             string helpURL = "";
             if (WebBrowser != null && LinkedDataExists() && LinkedDataItem.GetAttributeString("URLHelp", ref helpURL))

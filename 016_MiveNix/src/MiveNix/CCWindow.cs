@@ -39,6 +39,7 @@ namespace MiveNix
         private readonly MenuStrip menuStrip = new MenuStrip();
         private ToolStripMenuItem openDriverMenu;
         private readonly List<ToolStripItem> driverJobs = new List<ToolStripItem>();
+        private readonly Dictionary<ToolStripItem, iDevicePlugin> drivers = new Dictionary<ToolStripItem, iDevicePlugin>();
         private readonly ToolStripLabel productImage = new ToolStripLabel();
         private string productImageName = "";
 
@@ -50,7 +51,9 @@ namespace MiveNix
             LanguageLoader.Initalise_Language(LanguageContainer.LanguageTypes.MiveNix, Path.Combine(Application.StartupPath, "Languages"));
             userSettings = new FormUserSettings();
             if (LanguageContainer.LanguagesAvailable(LanguageContainer.LanguageTypes.MiveNix).ContainsKey(LanguageContainer.CC_Selected_Language))
+            {
                 LanguageLoader.Load_Language(LanguageContainer.LanguageTypes.MiveNix, LanguageContainer.CC_Selected_Language);
+            }
 
             controlManager = new ControlManager(this, dataManager, propertyGridHandle);
             xmlLoader = new XMLLoader(this, controlManager, dataManager, propertyGridHandle);
@@ -70,16 +73,26 @@ namespace MiveNix
 
         #region Menus
 
-        private ToolStripMenuItem AddMenu(ToolStripMenuItem Parent, string TextID, Action Job, bool NeedsDriver)
+        private ToolStripMenuItem AddMenu(ToolStripMenuItem Parent, string TextID, EventHandler Job, bool NeedsDriver)
         {
             ToolStripMenuItem item = new ToolStripMenuItem(LanguageContainer.Get_MiveNix_String(TextID));
-            if (Job != null) item.Click += (s, e) => Job();
+            if (Job != null)
+            {
+                item.Click += Job;
+            }
             if (NeedsDriver)
             {
                 item.Enabled = false;
                 driverJobs.Add(item);
             }
-            if (Parent == null) menuStrip.Items.Add(item); else Parent.DropDownItems.Add(item);
+            if (Parent == null)
+            {
+                menuStrip.Items.Add(item);
+            }
+            else
+            {
+                Parent.DropDownItems.Add(item);
+            }
             return item;
         }
 
@@ -87,21 +100,21 @@ namespace MiveNix
         {
             ToolStripMenuItem file = AddMenu(null, "Menu_File", null, false);
             openDriverMenu = AddMenu(file, "Menu_OpenDriver", null, false);
-            AddMenu(file, "Menu_SaveLayout", () => controlSaver.SaveControls(this, device, controlManager), true);
-            AddMenu(file, "Menu_Print", () => print.Print_Document(dataManager), true);
-            AddMenu(file, "Menu_Exit", Close, false);
+            AddMenu(file, "Menu_SaveLayout", new EventHandler(menuSaveLayout_Click), true);
+            AddMenu(file, "Menu_Print", new EventHandler(menuPrint_Click), true);
+            AddMenu(file, "Menu_Exit", new EventHandler(menuExit_Click), false);
 
             ToolStripMenuItem unit = AddMenu(null, "Menu_Unit", null, false);
-            AddMenu(unit, "Menu_ReadUnitType", ReadUnitType, true);
-            AddMenu(unit, "Menu_ReadAll", () => modbusReadWrite.Read_AllParameters(), true);
-            AddMenu(unit, "Menu_WriteAll", () => modbusReadWrite.Write_AllParameters(), true);
+            AddMenu(unit, "Menu_ReadUnitType", new EventHandler(menuReadUnitType_Click), true);
+            AddMenu(unit, "Menu_ReadAll", new EventHandler(menuReadAll_Click), true);
+            AddMenu(unit, "Menu_WriteAll", new EventHandler(menuWriteAll_Click), true);
 
             ToolStripMenuItem tools = AddMenu(null, "Menu_Tools", null, false);
-            AddMenu(tools, "Menu_Settings", () => ShowSettings(false), false);
-            AddMenu(tools, "Menu_CommsSettings", () => ShowSettings(true), false);
-            AddMenu(tools, "Menu_OptionWindow", () => { optionSelector.Show(); optionSelector.BringToFront(); }, true);
-            AddMenu(tools, "Menu_Wizard", () => { wizard.Show(); wizard.BringToFront(); }, true);
-            AddMenu(tools, "Menu_DevMessages", () => new DevMessageWindow().Show(), false);
+            AddMenu(tools, "Menu_Settings", new EventHandler(menuSettings_Click), false);
+            AddMenu(tools, "Menu_CommsSettings", new EventHandler(menuCommsSettings_Click), false);
+            AddMenu(tools, "Menu_OptionWindow", new EventHandler(menuOptionWindow_Click), true);
+            AddMenu(tools, "Menu_Wizard", new EventHandler(menuWizard_Click), true);
+            AddMenu(tools, "Menu_DevMessages", new EventHandler(menuDevMessages_Click), false);
 
             productImage.Alignment = ToolStripItemAlignment.Right;
             menuStrip.Items.Add(productImage);
@@ -128,8 +141,9 @@ namespace MiveNix
                 {
                     iDevicePlugin driver = (iDevicePlugin)plugin;
                     driver.Filename = Path.GetFileName(folder);
-                    ToolStripMenuItem item = new ToolStripMenuItem(driver.GetPluginName()) { Tag = driver };
-                    item.Click += (s, e) => OpenDriver(driver);
+                    ToolStripMenuItem item = new ToolStripMenuItem(driver.GetPluginName());
+                    item.Click += new EventHandler(driverItem_Click);
+                    drivers.Add(item, driver);
                     openDriverMenu.DropDownItems.Add(item);
                 }
             }
@@ -138,6 +152,11 @@ namespace MiveNix
         #endregion
 
         #region Jobs
+
+        private void driverItem_Click(object sender, EventArgs e)
+        {
+            OpenDriver(drivers[(ToolStripItem)sender]);
+        }
 
         /// <summary>
         /// Loads the driver's language, data items, Lua rules and screen layout. One driver is
@@ -149,24 +168,77 @@ namespace MiveNix
             LanguageLoader.Initalise_Language(LanguageContainer.LanguageTypes.DeviceDriver, Path.Combine(Application.StartupPath, "DeviceDrivers", Driver.Filename, "Languages"));
             userSettings.Init_Driver_Settings();
             if (LanguageContainer.LanguagesAvailable(LanguageContainer.LanguageTypes.DeviceDriver).ContainsKey(LanguageContainer.DD_Selected_Language))
+            {
                 LanguageLoader.Load_Language(LanguageContainer.LanguageTypes.DeviceDriver, LanguageContainer.DD_Selected_Language);
+            }
 
             xmlLoader.LoadControls(Driver);
 
             openDriverMenu.Enabled = false;
-            foreach (ToolStripItem job in driverJobs) job.Enabled = true;
+            foreach (ToolStripItem job in driverJobs)
+            {
+                job.Enabled = true;
+            }
         }
 
-        private void ReadUnitType()
+        private void menuSaveLayout_Click(object sender, EventArgs e)
+        {
+            controlSaver.SaveControls(this, device, controlManager);
+        }
+
+        private void menuPrint_Click(object sender, EventArgs e)
+        {
+            print.Print_Document(dataManager);
+        }
+
+        private void menuExit_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        private void menuReadUnitType_Click(object sender, EventArgs e)
         {
             List<UnitInfo> unitInfo;
             modbusReadWrite.Read_UnitType(out unitInfo);
         }
 
-        private void ShowSettings(bool CommsOnly)
+        private void menuReadAll_Click(object sender, EventArgs e)
         {
-            if (CommsOnly) userSettings.ShowDialog_CommsOnly(); else userSettings.ShowDialog();
+            modbusReadWrite.Read_AllParameters();
+        }
+
+        private void menuWriteAll_Click(object sender, EventArgs e)
+        {
+            modbusReadWrite.Write_AllParameters();
+        }
+
+        private void menuSettings_Click(object sender, EventArgs e)
+        {
+            userSettings.ShowDialog();
             mbManager.updateSerialSettings(userSettings);
+        }
+
+        private void menuCommsSettings_Click(object sender, EventArgs e)
+        {
+            userSettings.ShowDialog_CommsOnly();
+            mbManager.updateSerialSettings(userSettings);
+        }
+
+        private void menuOptionWindow_Click(object sender, EventArgs e)
+        {
+            optionSelector.Show();
+            optionSelector.BringToFront();
+        }
+
+        private void menuWizard_Click(object sender, EventArgs e)
+        {
+            wizard.Show();
+            wizard.BringToFront();
+        }
+
+        private void menuDevMessages_Click(object sender, EventArgs e)
+        {
+            new DevMessageWindow().Show();
         }
 
         /// <summary>
@@ -207,7 +279,10 @@ namespace MiveNix
         {
             XmlWriter.WriteElementString("Text", Text);
             XMLHelper.WriteElementSize(XmlWriter, ClientSize);
-            if (productImageName != "") XmlWriter.WriteElementString("Image", productImageName);
+            if (productImageName != "")
+            {
+                XmlWriter.WriteElementString("Image", productImageName);
+            }
         }
 
         #endregion

@@ -9,23 +9,13 @@ namespace MiveNix
     public class Wizard : Form
     {
         private TabControl tabControl = new TabControl();
-        private Button buttonBack = new Button();
-        private Button buttonNext = new Button();
 
         public Wizard()
         {
             Text = "Wizard";
             ClientSize = new System.Drawing.Size(760, 480);
-            tabControl.SetBounds(4, 4, 752, 436);
-            tabControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            buttonBack.SetBounds(596, 446, 75, 28);
-            buttonNext.SetBounds(677, 446, 75, 28);
-            buttonBack.Anchor = buttonNext.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            buttonBack.Text = "< Back";
-            buttonNext.Text = "Next >";
-            buttonBack.Click += (s, e) => Step(-1);
-            buttonNext.Click += (s, e) => Step(1);
-            Controls.AddRange(new Control[] { tabControl, buttonBack, buttonNext });
+            tabControl.Dock = DockStyle.Fill;
+            Controls.Add(tabControl);
         }
 
         public void ClearTabs()
@@ -38,12 +28,6 @@ namespace MiveNix
             TabPage page = new TabPage(Name);
             tabControl.TabPages.Add(page);
             return page;
-        }
-
-        private void Step(int Direction)
-        {
-            int index = tabControl.SelectedIndex + Direction;
-            if (index >= 0 && index < tabControl.TabCount) tabControl.SelectedIndex = index;
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)

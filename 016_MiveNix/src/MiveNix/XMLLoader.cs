@@ -375,7 +375,7 @@ namespace MiveNix
 
             if (dataItem.Type == ModbusType.Float)
             {
-                // Double items take their decimal places from the DP attribute on DefaultValue.
+                // Float items take their decimal places from the DP attribute on DefaultValue.
                 dataItem.DecimalPlaces = XMLHelper.GetAttributeInt(element.Element("DefaultValue"), "DP", false);
             }
 

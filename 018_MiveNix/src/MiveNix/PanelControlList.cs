@@ -155,7 +155,10 @@ namespace MiveNix
                 XMLHelper.WriteElementSize(xmlWriter, Size);
                 XMLHelper.WriteElementLocation(xmlWriter, Location);
                 xmlWriter.WriteStartElement("ControlList");
-                foreach (string name in ControlNames) xmlWriter.WriteElementString("Control", name);
+                foreach (string name in ControlNames)
+                {
+                    xmlWriter.WriteElementString("Control", name);
+                }
                 xmlWriter.WriteEndElement();
             }
             catch (Exception e)
