@@ -161,6 +161,12 @@ namespace Tests
             Assert.False(control.Visible);
             Assert.Equal("Standard", Configurator.Part<Label>(Configurator.Find<Control>(window, "tiVariant"), l => l.Text == "Standard").Text);
 
+            // Each box of the group stands for one bit of the value, in the order of the choices.
+            CheckBoxControlGroup alarms = Configurator.Find<CheckBoxControlGroup>(window, "cbgAlarmOutputs");
+            alarms.updateControl(2);
+            Assert.Equal(new[] { "Output 2" }, Configurator.Descendants(alarms).OfType<CheckBox>().Where(c => c.Checked).Select(c => c.Text));
+            Assert.Equal(2m, alarms.getCurrentValue());
+
             Configurator.Menu(window, "Menu_OptionWindow").PerformClick();
             Configurator.Menu(window, "Menu_Wizard").PerformClick();
             Assert.Single(Application.OpenForms.OfType<OptionSelector>().Last().Controls.Find("cbOption2", true));
@@ -185,6 +191,49 @@ namespace Tests
             Assert.True(setpointBox.Enabled);
             Assert.Equal(200m, setpoint.GetLinkedDataLimits_Decimal().Upper);
             Assert.Contains("-199 ... 200", Configurator.Part<Label>(setpoint, l => l.Text.Contains("...")).Text);
+            window.Close();
+        }
+
+        [Fact]
+        public void AClearedTimeBoxStepsFromZero()
+        {
+            CCWindow window = Configurator.Open(Rail);
+            Control soakTime = Configurator.Find<Control>(window, "tbSoakTime");
+            TextBox minutes = Configurator.Find<TextBox>(soakTime, "tbBig");
+            TextBox seconds = Configurator.Find<TextBox>(soakTime, "tbLittle");
+            NumericUpDown spinner = Configurator.Part<NumericUpDown>(soakTime);
+
+            // The spinner steps the seconds until the minutes box is clicked.
+            seconds.Text = "";
+            spinner.Value = 1;
+            Assert.Equal("01", seconds.Text);
+            minutes.PerformClickOn();
+            minutes.Text = "";
+            spinner.Value = -1;
+            Assert.Equal("00", minutes.Text);
+            window.Close();
+        }
+
+        [Fact]
+        public void AWizardListWithNoMatchingChoiceOrNoDataSelectsNothing()
+        {
+            XDocument layout = Configurator.Driver(Configurator.RailFolder).getXML_GUI_ToRead();
+            layout.Root.Element("WizardWindow").Element("StepList").Element("Step").Element("ControlList").AddFirst(
+                new XElement("ListBox", new XElement("Size", new XAttribute("Width", 200), new XAttribute("Height", 40)), new XElement("Location", new XAttribute("X", 10), new XAttribute("Y", 200)),
+                             new XElement("AssociatedData", new XAttribute("Group", "Control"), new XAttribute("Data", "NoSuchItem"))));
+            CCWindow window = Configurator.OpenWithLayout(layout);
+            Configurator.Menu(window, "Menu_Wizard").PerformClick();
+            List<ListBox> lists = Configurator.Descendants(Application.OpenForms.OfType<Wizard>().Last()).OfType<ListBox>().ToList();
+
+            // Entering the list with no data looks for no help page.
+            typeof(Control).GetMethod("OnEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lists[0], new object[] { EventArgs.Empty });
+
+            // A rule may set a value that none of the choices has: the list shows it as invalid.
+            CCListBox modeList = (CCListBox)lists[1].Parent;
+            modeList.DataManagerHandle.FindDataItem("Control.Mode").UpdateEnumValue(9);
+            modeList.RefreshControlWithData();
+            Assert.Equal(-1, lists[1].SelectedIndex);
+            Assert.Equal(System.Drawing.Color.LightCoral, lists[1].BackColor);
             window.Close();
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -210,6 +212,7 @@ namespace Tests
             CCWindow window = Configurator.Open(Rail);
             Dictionary<string, Type> saved = Configurator.Descendants(window).OfType<CCBaseControl>()
                 .Where(c => c.Name != "" && !(c is SectionHeader)).ToDictionary(c => c.Name, c => c.GetType());
+            Configurator.Find<CCBaseControl>(window, "chkKeypadLock").Tip = "Locks the front keys";
             dialogs.Run(window, "Menu_SaveLayout");
             window.Close();
 
@@ -219,6 +222,7 @@ namespace Tests
                 Assert.Equal(control.Value, Configurator.Find<CCBaseControl>(reloaded, control.Key).GetType());
             Assert.Equal(2, Configurator.Descendants(reloaded).OfType<SectionHeader>().Count());
             Assert.Equal(2, Configurator.Descendants(Configurator.Find<Control>(reloaded, "rgAction")).OfType<RadioButton>().Count());
+            Assert.Equal("Locks the front keys", Configurator.Find<CCBaseControl>(reloaded, "chkKeypadLock").Tip);
             Assert.Empty(Configurator.Messages(reloaded).Where(m => !m.Contains("RadioGroupControl")));
             reloaded.Close();
         }
@@ -238,6 +242,25 @@ namespace Tests
             Assert.Contains(lines, l => l.StartsWith("0021") && l.Contains(" 100 ") && l.EndsWith("Setpoint"));
             Assert.Contains(lines, l => l.StartsWith("0020") && l.Contains("1 (Heat)") && l.EndsWith("Mode"));
             Assert.Equal(data.GetDataItemCount(), lines.Count(l => l.Length > 4 && char.IsDigit(l[0])));
+
+            // With two copies, the page after the first copy prints the list again.
+            object job = Activator.CreateInstance(print, true);
+            StreamReader reader = new StreamReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text)));
+            Dictionary<string, object> state = new Dictionary<string, object> { { "streamToPrint", reader }, { "streamToPrintCopy", reader }, { "numberofcopies", (short)2 }, { "printFont", new Font("Courier New", 10) } };
+            foreach (KeyValuePair<string, object> field in state)
+                print.GetField(field.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(job, field.Value);
+            foreach (bool morePages in new[] { true, false })
+            {
+                using (Bitmap page = new Bitmap(400, 2000))
+                using (Graphics graphics = Graphics.FromImage(page))
+                {
+                    graphics.Clear(Color.White);
+                    PrintPageEventArgs args = new PrintPageEventArgs(graphics, new Rectangle(10, 10, 380, 1980), new Rectangle(0, 0, 400, 2000), null);
+                    print.GetMethod("pd_PrintPage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(job, new object[] { null, args });
+                    Assert.Equal(morePages, args.HasMorePages);
+                    Assert.Contains(Enumerable.Range(10, 380), x => Enumerable.Range(10, 30).Any(y => page.GetPixel(x, y).R < 128));
+                }
+            }
             window.Close();
         }
     }

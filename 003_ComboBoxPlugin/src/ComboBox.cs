@@ -277,6 +277,7 @@ namespace ComboBoxPlugin
 
             //Draw the text.
             e.Graphics.DrawString(Item, this.Font, BrushItemFont, e.Bounds.X, e.Bounds.Y);
+            BrushItemFont.Dispose();
             //continue doing the default part.
             base.OnDrawItem(e);
         }

@@ -17,7 +17,13 @@ namespace CCUtils
         {
             // Scale values are computed once from the first form passed and reused for every later
             // form or control.
-            if (scaleSet == false) setScaleValue(FrmToScale.CreateGraphics());
+            if (scaleSet == false)
+            {
+                using (Graphics gfx = FrmToScale.CreateGraphics())
+                {
+                    setScaleValue(gfx);
+                }
+            }
 
             if (scaleNeeded == true)
                 FrmToScale.Size = scaleItem(FrmToScale.Size, h_scale, w_scale);
@@ -29,7 +35,13 @@ namespace CCUtils
         /// </summary>
         public static void ScaleControl(Control CtrlToScale, float h_scale = 0, float w_scale = 0)
         {
-            if (scaleSet == false) setScaleValue(CtrlToScale.CreateGraphics());
+            if (scaleSet == false)
+            {
+                using (Graphics gfx = CtrlToScale.CreateGraphics())
+                {
+                    setScaleValue(gfx);
+                }
+            }
 
             if (scaleNeeded == true)
                 CtrlToScale.Size = scaleItem(CtrlToScale.Size, h_scale, w_scale);

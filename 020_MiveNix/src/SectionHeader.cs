@@ -89,7 +89,11 @@ namespace MiveNix
             if (isSelectedControl == true)
             {
                 this.BackColor = HeaderBackColour_Selected;
-                label_Text.Font = new Font(label_Text.Font, FontStyle.Bold);
+                // A new font is made only when the style changes, not on every paint.
+                if (label_Text.Font.Style != FontStyle.Bold)
+                {
+                    label_Text.Font = new Font(label_Text.Font, FontStyle.Bold);
+                }
 
                 if (invalidControls == true)
                 {
@@ -104,7 +108,10 @@ namespace MiveNix
             {
                 // These match the designer defaults: grey background and white text.
                 this.BackColor = HeaderBackColour_Unselected;
-                label_Text.Font = new Font(label_Text.Font, FontStyle.Regular);
+                if (label_Text.Font.Style != FontStyle.Regular)
+                {
+                    label_Text.Font = new Font(label_Text.Font, FontStyle.Regular);
+                }
                 if (invalidControls == true)
                 {
                     label_Text.ForeColor = HeaderTextColour_Invalid;

@@ -98,12 +98,14 @@ namespace MiveNix
             public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
             {
                 // A null value is passed on as null, because calling ToString on null would throw.
-                StringEditorForm EditForm = new StringEditorForm((value == null) ? null : value.ToString());
-                EditForm.ShowDialog();
+                using (StringEditorForm EditForm = new StringEditorForm((value == null) ? null : value.ToString()))
+                {
+                    EditForm.ShowDialog();
 
-                // The edited value is read from the form's text box after the modal dialog
-                // returns.
-                return (value = EditForm.textBox1.Text);
+                    // The edited value is read from the form's text box after the modal dialog
+                    // returns.
+                    return (value = EditForm.textBox1.Text);
+                }
             }
         }
 
@@ -129,19 +131,20 @@ namespace MiveNix
                     return value;
                 }
 
-                CCUtils.DataSelector DataSelectorForm = new CCUtils.DataSelector();
+                using (CCUtils.DataSelector DataSelectorForm = new CCUtils.DataSelector())
+                {
+                    // The value must be a DataItem or null; any other type throws InvalidCastException
+                    // here.
+                    DataItem OldValue = (DataItem)value;
 
-                // The value must be a DataItem or null; any other type throws InvalidCastException
-                // here.
-                DataItem OldValue = (DataItem)value;
+                    DataSelectorForm.SetDataManagerAndDataItem(BaseSettingsInterface.DataManagerHandle, OldValue, BaseSettingsInterface.SupportedTypes);
+                    DataSelectorForm.ShowDialog();
 
-                DataSelectorForm.SetDataManagerAndDataItem(BaseSettingsInterface.DataManagerHandle, OldValue, BaseSettingsInterface.SupportedTypes);
-                DataSelectorForm.ShowDialog();
-                
-                // Only OK replaces the item; cancelling or closing the dialog keeps the previous
-                // one.
-                if(DataSelectorForm.DialogResult == DialogResult.OK)
-                    return DataSelectorForm.GetSelectedItem();
+                    // Only OK replaces the item; cancelling or closing the dialog keeps the previous
+                    // one.
+                    if(DataSelectorForm.DialogResult == DialogResult.OK)
+                        return DataSelectorForm.GetSelectedItem();
+                }
 
                 return value;
             }
@@ -735,9 +738,11 @@ namespace MiveNix
                 selectedRectangle.Size = new Size(controlSize.Width - borderSize, this.Size.Height - borderSize);
                 selectedRectangle.Location = new Point(borderSize / 2, borderSize / 2);
 
-                Pen drawPen = new Pen(borderColour, borderSize);
-                drawPen.DashPattern = dashPattern;
-                e.Graphics.DrawRectangle(drawPen, selectedRectangle);
+                using (Pen drawPen = new Pen(borderColour, borderSize))
+                {
+                    drawPen.DashPattern = dashPattern;
+                    e.Graphics.DrawRectangle(drawPen, selectedRectangle);
+                }
             }
         }
 

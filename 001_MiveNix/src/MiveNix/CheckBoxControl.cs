@@ -21,6 +21,7 @@ namespace MiveNix
             // Initialise a control object to allow properties to be editable with a PropertyGrid
 
             InitializeComponent();
+            SetControlHandles(label_Text, tickBox, label_Tip);
 
             // Define which labels and boxes are editable
             List<Control> controlList = new List<Control>();

@@ -47,6 +47,7 @@ namespace ZalveTra
             // Passing true marks Comment as optional, so a missing Comment element does not stop
             // the control being built.
             c1.Comment = XMLHelper.GetElementString(ControlElement, "Comment", true);  // optional property to display as tooltip in UI
+            c1.Tip = XMLHelper.GetElementString(ControlElement, "Tip", true);
         }
 
         /// <summary>

@@ -74,6 +74,8 @@ namespace MiveNix
                 CheckBox newCheckbox = new CheckBox();
                 Point newLocation = new Point();
                 bitInformation newBitInfo = new bitInformation();
+                newBitInfo.bitPosition = count;
+                newBitInfo.bitMask = bitMasks[count];
                 newCheckbox.Text = currElement.theText;
                 newCheckbox.CheckedChanged += new EventHandler(tb_CheckedChanged);
                 newCheckbox.Tag = newBitInfo;

@@ -172,8 +172,9 @@ namespace MiveNix
             if (GetLinkedData_Enabled())
             {
                 enumElement enumItem = (enumElement)listBox.SelectedItem;
-                // An invalid current choice tints the whole list background, not just the item.
-                listBox.BackColor = enumItem.enumValid ? Color.White : Color.LightCoral;
+                // An invalid current choice, or a value that matches no entry, tints the whole list
+                // background, not just the item.
+                listBox.BackColor = (enumItem != null && enumItem.enumValid) ? Color.White : Color.LightCoral;
             }
         }
 
@@ -185,11 +186,11 @@ namespace MiveNix
         {
             if (WebBrowser != null)
             {
-                enumElement enumItem = (enumElement)listBox.SelectedItem;
+                enumElement enumItem = listBox.SelectedItem as enumElement;
                 string helpURL = "";
 
                 // first check for a URL attribute in the enumElement
-                if (enumItem.GetExtraAttributeString("URLHelp", ref helpURL))
+                if (enumItem != null && enumItem.GetExtraAttributeString("URLHelp", ref helpURL))
                 {
                     // Placeholders are filled out of order: {2} is the driver folder, {0} the
                     // language, {1} the help file, giving
@@ -198,7 +199,7 @@ namespace MiveNix
                     WebBrowser.SetWebPage(URL);
                 }
                 // then check for a URL attribute in the data item
-                else if (LinkedDataItem.GetAttributeString("URLHelp", ref helpURL))
+                else if (LinkedDataExists() && LinkedDataItem.GetAttributeString("URLHelp", ref helpURL))
                 {
                     string URL = string.Format(Application.StartupPath + "\\DeviceDrivers\\{2}\\Resources\\WebHelp\\{0}\\{1}", LanguageContainer.DD_Selected_LanguageString, helpURL, dataManagerHandle.SelectedDriverString);
                     WebBrowser.SetWebPage(URL);
@@ -246,7 +247,6 @@ namespace MiveNix
             // through colour.
             if (!enumItem.enumValid || (!Enabled) || (!listBox.Enabled))
             {
-                // These brushes are not wrapped in using, unlike the plain text branch above.
                 colour = new SolidBrush(disabledColour);
             }
             else
@@ -255,6 +255,7 @@ namespace MiveNix
             }
 
             e.Graphics.DrawString(label, Font, colour, e.Bounds.X, e.Bounds.Y);
+            colour.Dispose();
 
             // If the ListBox has focus, draw a focus rectangle around the selected item.
             e.DrawFocusRectangle();

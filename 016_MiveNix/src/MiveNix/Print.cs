@@ -142,14 +142,12 @@ namespace MiveNix
             {
                 try
                 {
-                    // ASCII encoding turns any non-ASCII character in names or texts into '?'.
-                    byte[] byteArray = Encoding.ASCII.GetBytes(docToPrint);
+                    byte[] byteArray = Encoding.UTF8.GetBytes(docToPrint);
                     MemoryStream stream = new MemoryStream(byteArray);
 
                     // Set the StreamReaderClass to read the stream
                     streamToPrint = new StreamReader(stream);
-                    // This holds the same reader, not a second one, so setting it back on a later
-                    // copy does not rewind the stream.
+                    // The same reader, rewound by the page handler before each later copy.
                     streamToPrintCopy = streamToPrint;
                     // Read before printing because the page handler counts copies down itself.
                     numberofcopies = printDoc.PrinterSettings.Copies;
@@ -158,16 +156,17 @@ namespace MiveNix
                         // Set the Font-Type
                         printFont = new Font("Courier New", 10);
 
-                        // Start Printing Process
+                        // Start Printing Process; the handler is removed first so that a later
+                        // print on the same instance still draws each page once.
+                        printDoc.PrintPage -= new PrintPageEventHandler(this.pd_PrintPage);
                         printDoc.PrintPage += new PrintPageEventHandler(this.pd_PrintPage);
-                        // Each call adds another page handler to the shared document, so calling
-                        // this again on the same instance prints pages through multiple handlers.
                         printDoc.Print();
                     }
                     finally
                     {
                         // Close the StreamReader
                         streamToPrint.Close();
+                        printFont.Dispose();
                     }
                 }
                 catch (Exception ex)
@@ -208,10 +207,10 @@ namespace MiveNix
             // the page size then the rest of the lines
             // that do not fit on this page will be printed in one more
             // printpage event as there will be two loops as specified
-            if (line != null)
+            if (line != null && streamToPrint.Peek() >= 0)
             {
-                // A line was read but not drawn here is left out of this check, as the loop stops
-                // on count before reading.
+                // The loop stops on count before reading, so another page follows only while
+                // lines are left in the stream.
                 ev.HasMorePages = true;
             }
                 // The number of copies are set to the number of Print Pages that would be run
@@ -222,6 +221,8 @@ namespace MiveNix
                 if (numberofcopies > 0)
                 {
                     // Set the streamReader to starting position
+                    streamToPrintCopy.BaseStream.Position = 0;
+                    streamToPrintCopy.DiscardBufferedData();
                     streamToPrint = streamToPrintCopy;
                     // One more printPage event will be raised
                     ev.HasMorePages = true;

@@ -54,9 +54,8 @@ namespace MiveNix
                 if (ChildControl == null)
                 {
                     DevMessageWindow.AddDevMessage(string.Format("Control '{0}' not found while adding to SectionList", item));
-                    // A missing name ends the loop here, so names listed after it are never added
-                    // and the remaining controls are not laid out.
-                    return;
+                    // A missing name is skipped; the names listed after it are still added.
+                    continue;
                 }
                 AddControl(ChildControl);
             }

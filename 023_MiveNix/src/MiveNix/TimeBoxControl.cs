@@ -343,6 +343,12 @@ namespace MiveNix
             // textBox_KeyPress judge only the current key.
             nonNumberEntered = false;
 
+            // A cleared box steps from zero.
+            if (tbBig.Text.Length == 0 && (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down))
+            {
+                tbBig.Text = "00";
+            }
+
             // increment value manually with key
             if (e.KeyCode == Keys.Up)
             {
@@ -410,6 +416,12 @@ namespace MiveNix
         private void textBox2_KeyDown(object sender, KeyEventArgs e)
         {
             nonNumberEntered = false;
+
+            // A cleared box steps from zero.
+            if (tbLittle.Text.Length == 0 && (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down))
+            {
+                tbLittle.Text = "00";
+            }
 
             // increment value manually with key
             if (e.KeyCode == Keys.Up)
