@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using DataController;
+using DeviceInterface;
 using MiveNix;
 using Modbus;
 using UserCommSettings;
@@ -121,6 +122,7 @@ namespace Tests
         [Fact]
         public void EachReadStartsAFreshListAndEachJobRunsOnce()
         {
+            unit.Registers[23] = 40000;   // a soak time above the signed 16-bit range
             CCWindow window = Configurator.Open(Rail);
             dialogs.Run(window, "Menu_ReadAll");
             Assert.Equal(150m, Item(window, "Control.Setpoint").GetCurrentValue());
@@ -137,7 +139,24 @@ namespace Tests
             unit = ModbusStandIn.Attach("COM1");
             dialogs.Run(window, "Menu_WriteAll");
             Assert.Equal(770, unit.Registers[21]);     // the download rule sends tenths
+            Assert.Equal(40000, unit.Registers[23]);
             Assert.Equal(new ushort[] { 20, 21, 22, 23, 24, 25 }, unit.Writes.Select(w => w.Key).OrderBy(a => a));
+            window.Close();
+        }
+
+        [Fact]
+        public void AnItemNoRegisterKindReadsOrAFailingRuleIsListedInTheDialog()
+        {
+            iDevicePlugin driver = Configurator.Driver(Configurator.RailFolder);
+            XDocument data = driver.getXML_Data_ToRead();
+            data.Root.Elements("DataItem").Single(d => d.Element("Name").Value == "ProportionalBand").Element("Modbus").SetAttributeValue("Access", "ReadWrite");
+            string lua = driver.getLUA_ToRead() + "\nfunction Setpoint_ToUnit() return 'no scale' end\n";
+            CCWindow window = Configurator.OpenWithLayout(driver.getXML_GUI_ToRead(), data, lua);
+
+            dialogs.Run(window, "Menu_ReadAll");
+            Assert.Contains("101 - Datatype of parameter is not defined", dialogs.ProgressErrors.Last());
+            dialogs.Run(window, "Menu_WriteAll");
+            Assert.Contains("Input string was not in a correct format", dialogs.ProgressErrors.Last());
             window.Close();
         }
 
@@ -239,6 +258,11 @@ namespace Tests
 
             foreach (DataGroup group in data.DataGroupList)
                 Assert.Contains(group.Name, lines);
+
+            // A group left empty after another is passed over.
+            data.DataGroupList.Insert(1, new DataGroup("Spare", data));
+            Assert.Equal(text, (string)print.GetMethod("getParameterList", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Activator.CreateInstance(print, true), new object[] { data }));
             Assert.Contains(lines, l => l.StartsWith("0021") && l.Contains(" 100 ") && l.EndsWith("Setpoint"));
             Assert.Contains(lines, l => l.StartsWith("0020") && l.Contains("1 (Heat)") && l.EndsWith("Mode"));
             Assert.Equal(data.GetDataItemCount(), lines.Count(l => l.Length > 4 && char.IsDigit(l[0])));

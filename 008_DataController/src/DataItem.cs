@@ -510,9 +510,8 @@ namespace DataController
                 // The cast drops any fraction, e.g. 2.7 looks up enum 2.
                 if ((Enum = GetEnumByValue((int)this.CurrentValue)) == null)
                 {
-                    // && binds tighter than ||, so "Option1" hits this branch for any value and
-                    // "Option2" only at zero.
-                    if (Name.Equals("Option1") || Name.Equals("Option2") && CurrentValue == 0)
+                    // Option1 and Option2 hit this branch only at zero.
+                    if ((Name.Equals("Option1") || Name.Equals("Option2")) && CurrentValue == 0)
                     {
                         MessageBox.Show(String.Format("{0} cannot be set to nothing, please set {0} to something." + Environment.NewLine + "The application will now exit.", Name));
                     }

@@ -497,17 +497,20 @@ namespace DataController
             NextDI = null;
 
             //If no groups left, set success to false
-            if (DataGroupList.Count == 0) { moreGroupsThenDataItems = false; }
+            if (GroupIndex >= DataGroupList.Count) { moreGroupsThenDataItems = false; }
 
-            //If we are at the end of a group, move onto the next (+ if no groups left, set success to false)
-            else if (DataItemIndex >= (DataGroupList[GroupIndex].DataCollection.Count) ||
-                     DataGroupList[GroupIndex].DataCollection.Count == 0)
-            {                
-                DataItemIndex = 0;
-                GroupIndex++;
-                // After the end is reached, each further call keeps incrementing GroupIndex and
-                // still returns false. Call ClearIndexes before iterating again.
-                if (GroupIndex >= DataGroupList.Count) { moreGroupsThenDataItems = false; }
+            //If we are at the end of a group, move onto the next (+ if no groups left, set success to false);
+            //empty groups are passed over
+            else
+            {
+                while (moreGroupsThenDataItems && DataItemIndex >= DataGroupList[GroupIndex].DataCollection.Count)
+                {
+                    DataItemIndex = 0;
+                    GroupIndex++;
+                    // After the end is reached, each further call returns false. Call
+                    // ClearIndexes before iterating again.
+                    if (GroupIndex >= DataGroupList.Count) { moreGroupsThenDataItems = false; }
+                }
             }
 
             //We found a group with some new data left in it

@@ -39,6 +39,8 @@ namespace ModbusHelper
         /// </summary>
         public bool Connect(string ComPort, SerialSettings Settings,int Timeout)
         {
+            // A master still connected from an earlier call releases its port first.
+            Disconnect();
             mm = new ModbusMasterSerial(Settings.ConnectionType, ComPort, Settings.BaudRate, Settings.DataBits, Settings.Parity, Settings.StopBits, Settings.Handshake);
             // Retries is the count of extra attempts after the first failed read, so 3 means up to
             // four requests in all.

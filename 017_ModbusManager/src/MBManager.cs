@@ -169,11 +169,9 @@ namespace ModbusManager
                 DI.Access == ModbusAccess.ReadWrite)
             {
                 ushort DIAddress = DI.Address;
-                // The value goes through a signed 16-bit conversion before being reinterpreted as
-                // unsigned, so -1 is sent as 0xFFFF, while anything outside -32768 to 32767, such
-                // as 40000, makes Convert throw OverflowException. Fractions are rounded by
-                // Convert.
-                ushort DIValue = (ushort)Convert.ToInt16(ValueToWrite);
+                // The value keeps its low 16 bits, so -1 is sent as 0xFFFF and 40000 as 40000.
+                // Fractions are rounded by Convert.
+                ushort DIValue = unchecked((ushort)Convert.ToInt32(ValueToWrite));
 
 
                 switch (DI.Type)
@@ -187,8 +185,11 @@ namespace ModbusManager
                             this.modbusAccessor.GetStatus(DIAddress, ref r);
                         }
                         break;
-                    // An unknown type writes nothing and still returns success.
+                    // Types outside the three register kinds fail here without touching the bus.
                     default:
+                        r.ExtraDetails = "Database";
+                        r.ErrorMessage = "ModbusAddress : " + DI.Address + " - Datatype of parameter is not defined!";
+                        r.Success = false;
                         break;
                 }
 

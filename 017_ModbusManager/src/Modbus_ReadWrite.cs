@@ -300,6 +300,12 @@ namespace ModbusManager
             }
             catch (Exception exception)
             {
+                // The failure is listed in the dialog, and the run ends as cancelled so that no
+                // partial values are applied.
+                Result.Result r = new Result.Result(false);
+                r.ErrorMessage = exception.Message;
+                backgroundWorker.ReportProgress(progressForm.Progress_Size, new ProgressInfo(null, r, exception.Message));
+                e.Cancel = true;
                 MessageBox.Show(exception.Message, "Unexpected Exception Occurred");
             }
             finally
@@ -446,6 +452,7 @@ namespace ModbusManager
                 {
                     if (r.UserObject == null)
                     {
+                        backgroundWorker.ReportProgress(progressForm.Progress_Size, new ProgressInfo(DI, r, status));
                         MessageBox.Show(String.Format("Error!" + Environment.NewLine + r.ErrorMessage));
                     }
                     else if ((Modbus.Errors)r.UserObject == Modbus.Errors.Timeout)
