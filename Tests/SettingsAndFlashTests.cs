@@ -193,8 +193,12 @@ namespace Tests
             {
                 dialogs.AnswerNext<EraseSelect>(select =>
                 {
+                    // Sector 3 is highlighted but not ticked.
                     foreach (ListViewItem sector in UserSettingsTests.Find<ListView>(select, "lvwMemMap").Items)
+                    {
                         sector.Checked = sector.Index == 9;
+                        sector.Selected = sector.Index == 3;
+                    }
                     UserSettingsTests.Find<Button>(select, "btnOk").PerformClick();
                 });
                 Press(form, "Erase Selected");

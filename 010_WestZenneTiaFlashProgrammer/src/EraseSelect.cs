@@ -58,8 +58,8 @@ namespace West.ZenneTia.FlashProgrammer
             // and the rest stay zero.
             BootLoaderLib.SelectedSectorList = new byte[_intTotalSectors];
 
-            // Depends on highlighted rows, not ticked ones.
-            if (lvwMemMap.SelectedItems.Count > 0)
+            // Every sector ticked erases all pages at once.
+            if (lvwMemMap.CheckedItems.Count == _intTotalSectors)
             {
                 BootLoaderLib.EraseAllPages = true;
             }

@@ -85,6 +85,9 @@ namespace West.ZenneTia.FlashProgrammer
             _serialSettings.BaudRate = serialSettings.BaudRate;
             _serialSettings.DataBits = serialSettings.DataBits;
             _serialSettings.Parity = serialSettings.Parity;
+            _serialSettings.StopBits = serialSettings.StopBits;
+            _serialSettings.Handshake = serialSettings.Handshake;
+            _serialSettings.ConnectionType = serialSettings.ConnectionType;
         }
         
         #endregion
@@ -93,15 +96,22 @@ namespace West.ZenneTia.FlashProgrammer
 
         /// <summary>
         /// Addresses unit 1 whatever _address is, and returns only the second write's result;
-        /// exceptions from the accessor reach the caller.
+        /// exceptions from the accessor reach the caller after the port is released.
         /// </summary>
         public bool identifyConnectionMethod()
         {
             ModbusAccessor objModbus = new ModbusAccessor();
+            bool bRetVal;
             objModbus.Connect(_comPort, _serialSettings, 250);
-            objModbus.WriteSingleShortUnsigned(1, 65000, 0xCAFE);
-            bool bRetVal = objModbus.WriteSingleShortSigned(1, 65500, 0x0000);
-            objModbus.Disconnect();
+            try
+            {
+                objModbus.WriteSingleShortUnsigned(1, 65000, 0xCAFE);
+                bRetVal = objModbus.WriteSingleShortSigned(1, 65500, 0x0000);
+            }
+            finally
+            {
+                objModbus.Disconnect();
+            }
             return bRetVal;
         }
 
