@@ -8,7 +8,7 @@ using PluginInterface;
 using ConfiguratorPluginInterface;
 using CCUtils;
 
-namespace ValvaVan
+namespace TimeBoxControlPlugin
 {
     /// <summary>
     /// One plugin type serves both the runtime control path and the configurator path, and both

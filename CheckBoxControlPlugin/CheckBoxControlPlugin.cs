@@ -3,12 +3,12 @@ using System.Xml.Linq;
 using ConfiguratorPluginInterface;
 using CCUtils;
 
-namespace ZalveTra
+namespace CheckBoxControlPlugin
 {
     /// <summary>
     /// Reports the name "CheckBoxControl" and version "0.1"; the history string is empty.
     /// </summary>
-    public class ZalveTra : PluginInterface.iControlPlugin, ConfiguratorPluginInterface.iConfiguratorPlugin
+    public class CheckBoxControlPlugin : PluginInterface.iControlPlugin, ConfiguratorPluginInterface.iConfiguratorPlugin
     {
         private readonly string name = "CheckBoxControl";
         private readonly string version = "0.1";

@@ -6,9 +6,9 @@ using DataController;
 using CCUtils;
 
 
-namespace ObriTia
+namespace CheckBoxControlGroupPlugin
 {
-    public class ObriTia : PluginInterface.iControlPlugin, ConfiguratorPluginInterface.iConfiguratorPlugin
+    public class CheckBoxControlGroupPlugin : PluginInterface.iControlPlugin, ConfiguratorPluginInterface.iConfiguratorPlugin
     {
         private readonly string name = "CheckBoxControlGroup";
         private readonly string version = "0.1";

@@ -9,13 +9,13 @@ using System.Xml.Xsl;
 using System.Xml.XPath;
 using System.Xml.Linq;
 
-namespace PelvoLia
+namespace RadioGroupControlPlugin
 {
 	/// <summary>
 	/// Plugin that creates radio-button group controls, either from a saved XML layout element or
 	/// as a new blank group with a given name.
 	/// </summary>
-	public class PelvoLia : PluginInterface.iControlPlugin, ConfiguratorPluginInterface.iConfiguratorPlugin
+	public class RadioGroupControlPlugin : PluginInterface.iControlPlugin, ConfiguratorPluginInterface.iConfiguratorPlugin
 	{
 		private readonly string name = "RadioGroupControl";
 		private readonly string version = "0.1";
