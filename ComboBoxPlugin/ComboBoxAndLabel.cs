@@ -202,7 +202,7 @@ namespace ComboBoxPlugin
              SetLinkedDataAndCommit_Decimal(cb_Value.GetSelectedEnumValue());
         }
 
-        private void calvirixComboBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void cb_Value_SelectedIndexChanged(object sender, EventArgs e)
         {
             SetValueAndRefreshControl();
         }
@@ -225,7 +225,7 @@ namespace ComboBoxPlugin
         public override void RefreshControlWithData()
         {
             //Remove the event listners, otherwise when updating the ListItems.Value, the SelectedIndexChanged will re-transmit back to the controller!!
-            cb_Value.SelectedIndexChanged -= new EventHandler(calvirixComboBox1_SelectedIndexChanged);
+            cb_Value.SelectedIndexChanged -= new EventHandler(cb_Value_SelectedIndexChanged);
 
             //Remove all items
             cb_Value.Items.Clear();
@@ -262,7 +262,7 @@ namespace ComboBoxPlugin
             }
 
             //Reinstate the event listners
-            cb_Value.SelectedIndexChanged += new EventHandler(calvirixComboBox1_SelectedIndexChanged);
+            cb_Value.SelectedIndexChanged += new EventHandler(cb_Value_SelectedIndexChanged);
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace ComboBoxPlugin
             this.cb_Value.Name = "cb_Value";
             this.cb_Value.Size = new System.Drawing.Size(200, 21);
             this.cb_Value.TabIndex = 1;
-            this.cb_Value.SelectedIndexChanged += new System.EventHandler(this.calvirixComboBox1_SelectedIndexChanged);
+            this.cb_Value.SelectedIndexChanged += new System.EventHandler(this.cb_Value_SelectedIndexChanged);
             // 
             // ComboBoxAndLabel
             // 

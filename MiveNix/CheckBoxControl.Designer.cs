@@ -51,7 +51,7 @@ namespace MiveNix
             this.tickBox.Size = new System.Drawing.Size(15, 14);
             this.tickBox.TabIndex = 1;
             this.tickBox.UseVisualStyleBackColor = true;
-            this.tickBox.CheckedChanged += new System.EventHandler(this.CALVIRIXGenericTickBox_CheckedChanged);
+            this.tickBox.CheckedChanged += new System.EventHandler(this.tickBox_CheckedChanged);
             // 
             // label_Tip
             // 

@@ -95,7 +95,7 @@ namespace MiveNix
         /// Wired in the designer, so this also runs when updateControl or SetValue changes the
         /// tick, not only on user clicks.
         /// </summary>
-        private void CALVIRIXGenericTickBox_CheckedChanged(object sender, EventArgs e)
+        private void tickBox_CheckedChanged(object sender, EventArgs e)
         {
             bool value = tickBox.Checked;
             Refresh();

@@ -70,11 +70,11 @@ namespace MiveNix
             this.tbBig.TabIndex = 11;
             this.tbBig.Text = "000";
             this.tbBig.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.tbBig.Click += new System.EventHandler(this.textBox1_Click);
+            this.tbBig.Click += new System.EventHandler(this.tbBig_Click);
             this.tbBig.TextChanged += new System.EventHandler(this.tbValue_TextChanged);
-            this.tbBig.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBox1_KeyDown);
+            this.tbBig.KeyDown += new System.Windows.Forms.KeyEventHandler(this.tbBig_KeyDown);
             this.tbBig.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBox_KeyPress);
-            this.tbBig.LostFocus += new System.EventHandler(this.textBox1_LostFocus);
+            this.tbBig.LostFocus += new System.EventHandler(this.tbBig_LostFocus);
             // 
             // tbLittle
             // 
@@ -86,11 +86,11 @@ namespace MiveNix
             this.tbLittle.TabIndex = 12;
             this.tbLittle.Text = "00";
             this.tbLittle.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.tbLittle.Click += new System.EventHandler(this.textBox2_Click);
+            this.tbLittle.Click += new System.EventHandler(this.tbLittle_Click);
             this.tbLittle.TextChanged += new System.EventHandler(this.tbValue_TextChanged);
-            this.tbLittle.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBox2_KeyDown);
+            this.tbLittle.KeyDown += new System.Windows.Forms.KeyEventHandler(this.tbLittle_KeyDown);
             this.tbLittle.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBox_KeyPress);
-            this.tbLittle.LostFocus += new System.EventHandler(this.textBox2_LostFocus);
+            this.tbLittle.LostFocus += new System.EventHandler(this.tbLittle_LostFocus);
             // 
             // lbColon
             // 

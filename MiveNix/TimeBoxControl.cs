@@ -337,7 +337,7 @@ namespace MiveNix
             numericUpDown1.Enabled = false;
         }
 
-        private void textBox1_KeyDown(object sender, KeyEventArgs e)
+        private void tbBig_KeyDown(object sender, KeyEventArgs e)
         {
             // KeyDown fires before KeyPress for the same key, so resetting the flag here makes
             // textBox_KeyPress judge only the current key.
@@ -375,7 +375,7 @@ namespace MiveNix
                 if ((tbBig.SelectionStart + tbBig.SelectionLength) == 2)
                     tbLittle.Focus();
 
-                Console.WriteLine("Right arrow key pressed - textBox1_KeyDown()");
+                Console.WriteLine("Right arrow key pressed - tbBig_KeyDown()");
             }
 
             checkForNonNumber(e);
@@ -413,7 +413,7 @@ namespace MiveNix
                 tbOverlay.Visible = false;
         }
 
-        private void textBox2_KeyDown(object sender, KeyEventArgs e)
+        private void tbLittle_KeyDown(object sender, KeyEventArgs e)
         {
             nonNumberEntered = false;
 
@@ -472,7 +472,7 @@ namespace MiveNix
             checkForNonNumber(e);
         }
 
-        private void textBox1_Click(object sender, EventArgs e)
+        private void tbBig_Click(object sender, EventArgs e)
         {
             // This records which box the spinner arrows step. Before any box is clicked it is
             // null, and the spinner then steps the little box.
@@ -481,14 +481,14 @@ namespace MiveNix
             tbBig.SelectAll();
         }
 
-        private void textBox2_Click(object sender, EventArgs e)
+        private void tbLittle_Click(object sender, EventArgs e)
         {
             CurrentlySelected = tbLittle;
 
             tbLittle.SelectAll();
         }
 
-        private void textBox1_LostFocus(object sender, EventArgs e)
+        private void tbBig_LostFocus(object sender, EventArgs e)
         {
             // Pads a single digit, so "7" becomes "07".
             if (tbBig.Text.Length == 0)
@@ -505,7 +505,7 @@ namespace MiveNix
             CheckForSpecialValues();
         }
 
-        private void textBox2_LostFocus(object sender, EventArgs e)
+        private void tbLittle_LostFocus(object sender, EventArgs e)
         {
             if (tbLittle.Text.Length == 0)
                 tbLittle.Text = "00";
@@ -528,9 +528,9 @@ namespace MiveNix
                 numericUpDown1.Value = 0;
                 KeyEventArgs ke = new KeyEventArgs(Keys.Up);
                 if (CurrentlySelected == tbBig)
-                    textBox1_KeyDown(sender, ke);
+                    tbBig_KeyDown(sender, ke);
                 else
-                    textBox2_KeyDown(sender, ke);
+                    tbLittle_KeyDown(sender, ke);
             }
 
 
@@ -539,9 +539,9 @@ namespace MiveNix
                 numericUpDown1.Value = 0;
                 KeyEventArgs ke = new KeyEventArgs(Keys.Down);
                 if (CurrentlySelected == tbBig)
-                    textBox1_KeyDown(sender, ke);
+                    tbBig_KeyDown(sender, ke);
                 else
-                    textBox2_KeyDown(sender, ke);
+                    tbLittle_KeyDown(sender, ke);
             }
         }
 

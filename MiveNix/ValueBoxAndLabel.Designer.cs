@@ -70,9 +70,9 @@ namespace MiveNix
             this.NumericBox_Value.Size = new System.Drawing.Size(200, 20);
             this.NumericBox_Value.TabIndex = 1;
             this.NumericBox_Value.ValueChanged += new System.EventHandler(this.NumericBox_Value_ValueChanged);
-            this.NumericBox_Value.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.CALVIRIXNumericBox_KeyPress);
-            this.NumericBox_Value.Leave += new System.EventHandler(this.CALVIRIXNumericBox_Leave);
-            this.NumericBox_Value.MouseUp += new System.Windows.Forms.MouseEventHandler(this.CALVIRIXNumericBox_MouseUp);
+            this.NumericBox_Value.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.NumericBox_Value_KeyPress);
+            this.NumericBox_Value.Leave += new System.EventHandler(this.NumericBox_Value_Leave);
+            this.NumericBox_Value.MouseUp += new System.Windows.Forms.MouseEventHandler(this.NumericBox_Value_MouseUp);
             // 
             // label_Tip
             // 

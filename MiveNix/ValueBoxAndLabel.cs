@@ -388,14 +388,14 @@ namespace MiveNix
         }
 
         // Control changed either by Stepper UpDown or key presses
-        private void CALVIRIXNumericBox_Leave(object sender, EventArgs e)
+        private void NumericBox_Value_Leave(object sender, EventArgs e)
         {
             // The commit below may change the value by rounding; the ValueChanged handler then
             // checks the overlay again.
             CheckForSpecialValues();
             SetValueAndRefreshControl();
         }
-        private void CALVIRIXNumericBox_KeyPress(object sender, KeyPressEventArgs e)
+        private void NumericBox_Value_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar.Equals('\r'))
             {
@@ -410,7 +410,7 @@ namespace MiveNix
         }
 
         private decimal lastNumValue;
-        private void CALVIRIXNumericBox_MouseUp(object sender, MouseEventArgs e)
+        private void NumericBox_Value_MouseUp(object sender, MouseEventArgs e)
         {
             CheckForSpecialValues();
 
