@@ -6,6 +6,6 @@ namespace Interfaces
     public interface iControlManager
     {
         void DataItemHasChanged(object ChangedDataItem);
-        void SetInformationTest(string HelpText);
+        void SetInformationText(string HelpText);
     }
 }

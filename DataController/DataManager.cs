@@ -134,7 +134,7 @@ namespace DataController
         /// Params: Helptext
         /// desc: Sets the text dispaly information to viewable space in the Control software GUI -> This comes from data within the SSDD.
         ///       Not really related to the actual datamanager operation.
-        public void ShowHelpText(string Helptext) { icontrolManagerHandle.SetInformationTest(Helptext); }
+        public void ShowHelpText(string Helptext) { icontrolManagerHandle.SetInformationText(Helptext); }
 
 
         //-----------------------------

@@ -54,7 +54,7 @@ namespace MiveNix
             SectionList = Control;
         }
 
-        public void SetInformationTest(string HelpText)
+        public void SetInformationText(string HelpText)
         {
             // Throws if SetSectionListControl has not been called first.
             SectionList.Text = HelpText;
