@@ -48,7 +48,7 @@ namespace MiveNix
             propertyGridHandle = PropertyGridHandle;
 
             // The settings hold the chosen language, so they are read before any text is shown.
-            LanguageLoader.Initalise_Language(LanguageContainer.LanguageTypes.MiveNix, Path.Combine(Application.StartupPath, "Languages"));
+            LanguageLoader.Initialise_Language(LanguageContainer.LanguageTypes.MiveNix, Path.Combine(Application.StartupPath, "Languages"));
             userSettings = new FormUserSettings();
             if (LanguageContainer.LanguagesAvailable(LanguageContainer.LanguageTypes.MiveNix).ContainsKey(LanguageContainer.CC_Selected_Language))
             {
@@ -165,7 +165,7 @@ namespace MiveNix
         private void OpenDriver(iDevicePlugin Driver)
         {
             device = Driver;
-            LanguageLoader.Initalise_Language(LanguageContainer.LanguageTypes.DeviceDriver, Path.Combine(Application.StartupPath, "DeviceDrivers", Driver.Filename, "Languages"));
+            LanguageLoader.Initialise_Language(LanguageContainer.LanguageTypes.DeviceDriver, Path.Combine(Application.StartupPath, "DeviceDrivers", Driver.Filename, "Languages"));
             userSettings.Init_Driver_Settings();
             if (LanguageContainer.LanguagesAvailable(LanguageContainer.LanguageTypes.DeviceDriver).ContainsKey(LanguageContainer.DD_Selected_Language))
             {

@@ -29,7 +29,7 @@ namespace MiveNix
         /// </summary>
         /// <param name="type"></param>
         /// <param name="Path"></param>
-        public static void Initalise_Language(LanguageContainer.LanguageTypes type, string Path)
+        public static void Initialise_Language(LanguageContainer.LanguageTypes type, string Path)
         {
             // Only the top folder is searched; a missing folder throws from GetFiles.
             string[] files = Directory.GetFiles(Path, "*.xml");
@@ -74,7 +74,7 @@ namespace MiveNix
         public static void Load_Language(LanguageContainer.LanguageTypes type, string Name)
         {
             Dictionary<string, LanguageManager.Location> currentLanguages = LanguageContainer.LanguagesAvailable(type);
-            // Name must be a key already registered by Initalise_Language for the same type,
+            // Name must be a key already registered by Initialise_Language for the same type,
             // otherwise the dictionary lookup throws.
             XDocument doc = XMLHelper.LoadXML(currentLanguages[Name].FileLocation);
             string ContainerName = XMLHelper.GetAttributeString(doc.Root, "Name", false);

@@ -26,7 +26,7 @@ namespace MiveNix
         /// <summary>
         /// Pre-built time format.
         /// </summary>
-        public const string MinutesAndHours = @"mm:ss";
+        public const string MinutesAndSeconds = @"mm:ss";
 
         public ControlManager controlManagerHandle;
 

@@ -28,12 +28,12 @@ namespace MiveNix
         public OptionSelector OptionSelector;
         public Wizard WizardWindow;
 
-        public XMLLoader(CCWindow WindowHandle, ControlManager ControlManagerHandle, DataController.DataManager DataManagerHandle, PropertyGrid PropertyGirdHandle)
+        public XMLLoader(CCWindow WindowHandle, ControlManager ControlManagerHandle, DataController.DataManager DataManagerHandle, PropertyGrid PropertyGridHandle)
         {
             windowHandle = WindowHandle;
             controlManagerHandle = ControlManagerHandle;
             dataManagerHandle = DataManagerHandle;
-            propertyGridHandle = PropertyGirdHandle;
+            propertyGridHandle = PropertyGridHandle;
         }
 
 
