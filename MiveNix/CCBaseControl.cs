@@ -435,7 +435,7 @@ namespace MiveNix
         {
             // Returns 0 when unlinked, which cannot be told apart from a real zero.
             if (linkedData == null)
-                return (decimal)0;
+                return 0;
 
             return linkedData.GetCurrentValue();
         }

@@ -61,7 +61,7 @@ namespace MiveNix
                     // Any value other than 0 or 1 leaves the current selection as it is. Tags hold
                     // the dictionary keys, so keys 0 and 1 must exist for either value to select
                     // anything.
-                    if (value == (decimal) 0)
+                    if (value == 0)
                     {
                         if ((int)rb.Tag == 0)
                         {
@@ -72,7 +72,7 @@ namespace MiveNix
                             rb.Checked = false;
                         }
                     }
-                    else if (value == (decimal)1)
+                    else if (value == 1)
                     {
                         if ((int)rb.Tag == 0)
                         {

@@ -250,7 +250,7 @@ namespace MiveNix
 
         private void Control_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == '\r' || e.KeyChar == '\r')
+            if (e.KeyChar == (char)Keys.Enter || e.KeyChar == (char)Keys.Return)
             {
                 SetValueAndRefreshControl();
             }

@@ -219,7 +219,7 @@ namespace MiveNix
         /// </summary>
         private void SetValueAndRefreshControl()
         {
-            SetLinkedDataAndCommit_Decimal((decimal)GetTimeAsInt());
+            SetLinkedDataAndCommit_Decimal(GetTimeAsInt());
         }
 
         private int GetTimeAsInt()
@@ -246,7 +246,7 @@ namespace MiveNix
 
             // Text that Convert.ToInt16 cannot read (empty, non-numeric, or outside -32768 to
             // 32767) counts as 0 for that part. For example "12" and "30" give 750.
-            return stTime.ConverttoSeconds(new stTime((int)v_Big, (int)v_Little));
+            return stTime.ConverttoSeconds(new stTime(v_Big, v_Little));
         }
 
         private void CheckForSpecialValues()
@@ -403,13 +403,13 @@ namespace MiveNix
                 e.Handled = true;
 
             // So that if you Delete the highlighted text and then press RETURN, the full highlighted number will be cleared.
-            if (tbOverlay.Visible == true && e.KeyChar == 13 && specialText.ContainsKey(GetTimeAsInt()) == false)
+            if (tbOverlay.Visible == true && e.KeyChar == (char)Keys.Return && specialText.ContainsKey(GetTimeAsInt()) == false)
             {
                 tbOverlay.Visible = false;
                 return;
             }
                 // Want to make sure Special Special Text remains clearly visible if you enterthe missing numebr. Like 32768 to get to 327689
-            else if (tbOverlay.Visible == true && e.KeyChar != 13 && specialText.ContainsKey((decimal)e.KeyChar + GetTimeAsInt()) == false)
+            else if (tbOverlay.Visible == true && e.KeyChar != (char)Keys.Return && specialText.ContainsKey((decimal)e.KeyChar + GetTimeAsInt()) == false)
                 tbOverlay.Visible = false;
         }
 
@@ -590,7 +590,7 @@ namespace MiveNix
             }
 
             // If BackSpace is pressed, make row '0' selected
-            if (e.KeyChar == (char)8)
+            if (e.KeyChar == (char)Keys.Back)
             {
                 tbOverlay.Visible = false;
                 // The oversized start is clamped to the text length, which puts the caret at the
@@ -790,7 +790,7 @@ namespace MiveNix
                 quotient = ((Convert.ToInt32(Value) - remainder) / 60);
 
                 time.LittleUnits = remainder;
-                time.BigUnits = (int)quotient;
+                time.BigUnits = quotient;
             }
         }
 
