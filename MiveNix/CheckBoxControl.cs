@@ -97,7 +97,6 @@ namespace MiveNix
         /// </summary>
         private void tickBox_CheckedChanged(object sender, EventArgs e)
         {
-            bool value = tickBox.Checked;
             Refresh();
         }
 

@@ -152,9 +152,6 @@ namespace MiveNix
 
         private void tb_CheckedChanged(object sender, EventArgs e)
         {
-            CheckBox cbSender = sender as CheckBox;
-            bitInformation CBinfo;
-            CBinfo = (bitInformation)cbSender.Tag;
             Refresh();
         }
         public override void WriteSettingsXML(XmlWriter xmlWriter)

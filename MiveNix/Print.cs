@@ -69,7 +69,6 @@ namespace MiveNix
                         paramString = String.Format("{0}{1}{2}\n", grpAddress.PadRight(10), grpValue.PadRight(35), grpParam);
 
                         returnString += SEPARATOR_LINE;
-                        int sepLen = returnString.Length;
                         returnString += dataItem.Group + "\n";
                         returnString += paramString;
                         returnString += SEPARATOR_LINE;
