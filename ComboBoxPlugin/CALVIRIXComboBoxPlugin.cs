@@ -259,7 +259,7 @@ namespace ComboBoxPlugin
             if (e.Index < 0) return;
             // Every entry is cast to ExtendedItem, so all items must be added through AddItem; an
             // item added directly to Items would make this cast throw while drawing.
-            string Item = ((ExtendedItem)this.Items[e.Index]).ItemText.ToString();
+            string Item = ((ExtendedItem)this.Items[e.Index]).ItemText;
             //Prepare the brush.
             System.Drawing.SolidBrush BrushItemFont;
 

@@ -273,8 +273,8 @@ namespace ComboBoxPlugin
             try
             {
                 xmlWriter.WriteStartElement("ComboBox");
-                xmlWriter.WriteElementString("Name", Name.ToString());
-                xmlWriter.WriteElementString("Text", this.Text.ToString());
+                xmlWriter.WriteElementString("Name", Name);
+                xmlWriter.WriteElementString("Text", this.Text);
                 xmlWriter.WriteElementString("Tip", label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", Comment);
 

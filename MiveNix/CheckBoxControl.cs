@@ -110,8 +110,8 @@ namespace MiveNix
             {
                 xmlWriter.WriteStartElement("CheckBoxControl");
 
-                xmlWriter.WriteElementString("Name", this.Name.ToString());
-                xmlWriter.WriteElementString("Text", Text.ToString());
+                xmlWriter.WriteElementString("Name", this.Name);
+                xmlWriter.WriteElementString("Text", Text);
                 xmlWriter.WriteElementString("Tip", label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", this.Comment);
                 CCUtils.XMLHelper.WriteElementLocation(xmlWriter, Location);

@@ -160,8 +160,8 @@ namespace MiveNix
             try
             {
                 xmlWriter.WriteStartElement("CheckBoxControlGroup");
-                xmlWriter.WriteElementString("Name", Name.ToString());
-                xmlWriter.WriteElementString("Text", Text.ToString());
+                xmlWriter.WriteElementString("Name", Name);
+                xmlWriter.WriteElementString("Text", Text);
                 xmlWriter.WriteElementString("Tip", label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", Comment);
                 CCUtils.XMLHelper.WriteLinkedData(xmlWriter, LinkedDataItem.Group, LinkedDataItem.Name);

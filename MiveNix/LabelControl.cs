@@ -252,8 +252,8 @@ namespace MiveNix
                 // linked data group and name.
                 xmlWriter.WriteStartElement("LabelControl");
 
-                xmlWriter.WriteElementString("Name", Name.ToString());
-                xmlWriter.WriteElementString("Text", Text.ToString());
+                xmlWriter.WriteElementString("Name", Name);
+                xmlWriter.WriteElementString("Text", Text);
                 xmlWriter.WriteElementString("Comment", Comment);
 
                 //Now to write the linked data

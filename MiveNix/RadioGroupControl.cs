@@ -162,8 +162,8 @@ namespace MiveNix
                 //Top Level data blocks
 
                 xmlWriter.WriteStartElement("RadioGroupControl");
-                xmlWriter.WriteElementString("Name", this.Name.ToString());
-                xmlWriter.WriteElementString("Text", this.Text.ToString());
+                xmlWriter.WriteElementString("Name", this.Name);
+                xmlWriter.WriteElementString("Text", this.Text);
                 xmlWriter.WriteElementString("Tip", this.label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", this.Comment);
                 XMLHelper.WriteElementLocation(xmlWriter, Location);

@@ -279,8 +279,8 @@ namespace MiveNix
             try
             {
                 xmlWriter.WriteStartElement("TextInfoBox");
-                xmlWriter.WriteElementString("Name", this.Name.ToString());
-                xmlWriter.WriteElementString("Text", this.Text.ToString());
+                xmlWriter.WriteElementString("Name", this.Name);
+                xmlWriter.WriteElementString("Text", this.Text);
                 xmlWriter.WriteElementString("Tip", this.label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", this.Comment);
                 // If no data item is linked this throws, the catch logs it, and the element is

@@ -916,8 +916,8 @@ namespace MiveNix
             try
             {
                 xmlWriter.WriteStartElement("TimeBoxControl");
-                xmlWriter.WriteElementString("Name", Name.ToString());
-                xmlWriter.WriteElementString("Text", Text.ToString());
+                xmlWriter.WriteElementString("Name", Name);
+                xmlWriter.WriteElementString("Text", Text);
                 xmlWriter.WriteElementString("Tip", label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", Comment);
                 XMLHelper.WriteLinkedData(xmlWriter, LinkedDataItem.Group, LinkedDataItem.Name);

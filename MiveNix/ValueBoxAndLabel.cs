@@ -465,9 +465,9 @@ namespace MiveNix
             try
             {
                 xmlWriter.WriteStartElement("ValueBox");
-                xmlWriter.WriteElementString("Name", Name.ToString());
+                xmlWriter.WriteElementString("Name", Name);
 
-                xmlWriter.WriteElementString("Text", Text.ToString());
+                xmlWriter.WriteElementString("Text", Text);
                 xmlWriter.WriteElementString("Tip", label_Tip.Text);
                 xmlWriter.WriteElementString("Comment", Comment);
 

@@ -54,7 +54,7 @@ namespace PanelControlListPlugin
             // Retrieve list of controls registered with Control List Box
             foreach (XElement CRef in ControlElement.Elements("ControlList").Elements("Control"))
             {
-                TempControl.AddSectionRef(CRef.Value.ToString());
+                TempControl.AddSectionRef(CRef.Value);
             }
 
             // The loaded control is added to the form here, while the configurator overload

@@ -34,7 +34,7 @@ namespace SectionListPlugin
             // yields no sections, and each section reference is the element's text as written.
             foreach (var Section in ControlElement.Elements("Sections").Elements("Section"))
             {
-                newSectionList.AddSectionRef(Section.Value.ToString());
+                newSectionList.AddSectionRef(Section.Value);
             }
 
             // The control is added to the form only after its name, location and sections are set.
