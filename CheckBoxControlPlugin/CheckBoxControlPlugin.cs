@@ -37,17 +37,17 @@ namespace CheckBoxControlPlugin
             // Both overloads construct the checkbox with the data manager, property grid and
             // control manager, then register it before any property is assigned, so the manager
             // holds the control while Name and Text are still unset.
-            MiveNix.CheckBoxControl c1 = new MiveNix.CheckBoxControl(DataManagerHandle, PropertyGridHandle, ControlManagerHandle);
-            ControlManagerHandle.RegisterControl(c1);
+            MiveNix.CheckBoxControl ControlHandle = new MiveNix.CheckBoxControl(DataManagerHandle, PropertyGridHandle, ControlManagerHandle);
+            ControlManagerHandle.RegisterControl(ControlHandle);
 
 
-            c1.Name = XMLHelper.GetElementString(ControlElement, "Name");
-            c1.Text = XMLHelper.GetElementString(ControlElement, "Text");
-            c1.Location = XMLHelper.GetElementLocation(ControlElement);
+            ControlHandle.Name = XMLHelper.GetElementString(ControlElement, "Name");
+            ControlHandle.Text = XMLHelper.GetElementString(ControlElement, "Text");
+            ControlHandle.Location = XMLHelper.GetElementLocation(ControlElement);
             // Passing true marks Comment as optional, so a missing Comment element does not stop
             // the control being built.
-            c1.Comment = XMLHelper.GetElementString(ControlElement, "Comment", true);  // optional property to display as tooltip in UI
-            c1.Tip = XMLHelper.GetElementString(ControlElement, "Tip", true);
+            ControlHandle.Comment = XMLHelper.GetElementString(ControlElement, "Comment", true);  // optional property to display as tooltip in UI
+            ControlHandle.Tip = XMLHelper.GetElementString(ControlElement, "Tip", true);
         }
 
         /// <summary>
@@ -55,14 +55,14 @@ namespace CheckBoxControlPlugin
         /// </summary>
         public MiveNix.CCBaseControl CreateControl(Form WindowHandle, MiveNix.ControlManager ControlManagerHandle, string ControlName, DataController.DataManager DataManagerHandle, PropertyGrid PropertyGridHandle)
         {
-            MiveNix.CheckBoxControl c1 = new MiveNix.CheckBoxControl(DataManagerHandle, PropertyGridHandle, ControlManagerHandle);
-            ControlManagerHandle.RegisterControl(c1);
+            MiveNix.CheckBoxControl ControlHandle = new MiveNix.CheckBoxControl(DataManagerHandle, PropertyGridHandle, ControlManagerHandle);
+            ControlManagerHandle.RegisterControl(ControlHandle);
 
-            c1.Name = ControlName;
+            ControlHandle.Name = ControlName;
             // Placeholder caption for a control created by name rather than from XML; no location
             // is set here.
-            c1.Text = "Description Here";
-            return c1;
+            ControlHandle.Text = "Description Here";
+            return ControlHandle;
         }
     }
 }
