@@ -23,7 +23,7 @@ namespace DIN_Rail_Over_Temperature_ControllerNS.Properties {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     // Every lookup uses this base name. It must match the name of the embedded
                     // .resources stream, or the lookups fail.
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ElbeTix.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("DIN_Rail_Over_Temperature_ControllerNS.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
