@@ -62,8 +62,8 @@ namespace DIN_Rail_Over_Temperature_ControllerNS
 
         #region Supported device search
 
-        //string of MAXUVs that this dashboard supports (part number).
-        protected string[] supportedBrands = new string[]{ "1030_DIN_Rail_Over_Temperature_Controller" };
+        //string of MaxVUs that this dashboard supports (part number).
+        protected string[] supportedBrands = new string[]{ MAXVU_Rail_Limiter };
 
         /// <summary>
         /// Returns the array itself, so a caller that changes an element changes it for every later
@@ -78,7 +78,7 @@ namespace DIN_Rail_Over_Temperature_ControllerNS
 
         #region XML data retrieve functions
 
-        private const string MAXUV_Standard = "1030_DIN_Rail_Over_Temperature_Controller" ;
+        private const string MAXVU_Rail_Limiter = "1030_DIN_Rail_Over_Temperature_Controller" ;
 
         public XDocument getXML_Data_ToRead()
         {

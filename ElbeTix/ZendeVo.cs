@@ -28,8 +28,8 @@ namespace ElbeTix
         /// Reads the const declared below; a const is compile-time, so declaration order does not
         /// matter here.
         /// </summary>
-        protected string[] supportedBrands = { MAXUV_Standard };
-        private const string MAXUV_Standard = "PrireLin Rail Limiter";
+        protected string[] supportedBrands = { PRIRELIN_Rail_Limiter };
+        private const string PRIRELIN_Rail_Limiter = "PrireLin Rail Limiter";
 
 
         public override string ToString() { return name; }

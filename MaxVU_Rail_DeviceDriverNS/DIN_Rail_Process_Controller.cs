@@ -22,7 +22,7 @@ namespace MaxVU_Rail_DeviceDriverNS
 
     {
         #region Iplugin
-        private const string MAXUV_Standard = "1020_DIN_Rail_Process_Controller";
+        private const string MAXVU_Rail_Standard = "1020_DIN_Rail_Process_Controller";
         private readonly string name = "1020 Process Controller";
         private readonly string version = "1.1";
         private readonly string description = "";
@@ -31,7 +31,7 @@ namespace MaxVU_Rail_DeviceDriverNS
         /// This array is returned as is by getSupportedBrands, so a caller that changes it also
         /// changes what later calls return.
         /// </summary>
-        protected string[] supportedBrands = new string[] { MAXUV_Standard};
+        protected string[] supportedBrands = new string[] { MAXVU_Rail_Standard};
 
         public override string ToString()
         {

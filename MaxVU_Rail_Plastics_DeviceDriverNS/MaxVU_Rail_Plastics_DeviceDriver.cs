@@ -22,11 +22,11 @@ namespace MaxVU_Rail_Plastics_DeviceDriverNS
         readonly string description = "Extrusion MaxVU Rail Controller.";
         readonly string history = "";
 
-        private const string MAXUV_Standard = "MaxVU Rail Plastic";
+        private const string MAXVU_Rail_Plastics = "MaxVU Rail Plastic";
         /// <summary>
         /// Only one brand is supported.
         /// </summary>
-        protected string[] supportedBrands = new string[] { MAXUV_Standard };
+        protected string[] supportedBrands = new string[] { MAXVU_Rail_Plastics };
         public override string ToString() { return name; }
         #region IMaxVUPlugin Members
 
