@@ -84,7 +84,6 @@ namespace DIN_Rail_Over_Temperature_ControllerNS
         {
             string resourcestring = Properties.Resources.DataDefinitions;
 
-            XmlReaderSettings settings = new XmlReaderSettings();
             // Parses the embedded text. XDocument.Load throws an XmlException if the resource is
             // not well-formed XML.
             XmlReader reader = XmlReader.Create(new StringReader(resourcestring));

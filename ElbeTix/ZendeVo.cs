@@ -68,8 +68,6 @@ namespace ElbeTix
         {
             string xmldata = Resources.DataDefinitions;
 
-            XmlReaderSettings settings = new XmlReaderSettings();
-
             // A fresh reader is created on each call, so every call returns a new, independent
             // document.
             XmlReader reader = XmlReader.Create(new System.IO.StringReader(xmldata));
@@ -133,7 +131,6 @@ namespace ElbeTix
         #region Image Gathering Method
         public Bitmap getResourceImage(string ImageName)
         {
-            Bitmap Image;
             // Walks the resource set for the current UI culture; the two true arguments create the
             // set if needed and fall back to parent cultures, so neutral resources are searched
             // too.
@@ -145,8 +142,7 @@ namespace ElbeTix
                 if (string.Compare(de.Key.ToString(), ImageName) == 0
                      && string.Compare(de.Value.GetType().ToString(), "System.Drawing.Bitmap") == 0)
                 {
-                    Image = ((System.Drawing.Bitmap)(de.Value));
-                    return Image;
+                    return (Bitmap)de.Value;
                 }
             }
 

@@ -66,7 +66,6 @@ namespace MaxVU_Plastics_DeviceDriverNS
         {
             string xmlFile = MaxVU_Plastics_DeviceDriverNS.Properties.Resources.DataDefinitions;
 
-            XmlReaderSettings settings = new XmlReaderSettings();
             XmlReader reader = XmlReader.Create(new StringReader(xmlFile));
 
 

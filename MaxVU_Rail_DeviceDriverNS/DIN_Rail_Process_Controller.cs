@@ -73,7 +73,6 @@ namespace MaxVU_Rail_DeviceDriverNS
         {
             // The resource text must be well-formed XML, or XDocument.Load throws.
             string xmlDataDefinitions = Properties.Resources.DataDefinitions;
-            XmlReaderSettings readerSettings = new XmlReaderSettings();
             XmlReader reader = XmlReader.Create(new StringReader(xmlDataDefinitions));
             XDocument xNewdocument = XDocument.Load(reader);
             return (xNewdocument);

@@ -67,7 +67,6 @@ namespace MaxVU_Rail_Plastics_DeviceDriverNS
        public XDocument getXML_Data_ToRead()
        {
            string s = Resources.DataDefinitions;
-           var readerSettings = new XmlReaderSettings();
            XmlReader r = XmlReader.Create(new StringReader(s));
            XDocument dataRdr = XDocument.Load(r);
 
