@@ -28,7 +28,7 @@ namespace MaxVU_Rail_Plastics_DeviceDriverNS
         /// </summary>
         protected string[] supportedBrands = new string[] { MAXVU_Rail_Plastics };
         public override string ToString() { return name; }
-        #region IMaxVUPlugin Members
+        #region iConfiguratorPlugin Members
 
         public string GetPluginName()
         {
