@@ -9,19 +9,19 @@ namespace ModbusHelper
 {
     /// <summary>
     /// Wraps one ModbusMasterSerial; every read and write method needs a successful Connect first,
-    /// because mm stays null until then.
+    /// because master stays null until then.
     /// </summary>
     public class ModbusAccessor
     {
-        #region decleration
-        Modbus.ModbusMasterSerial mm;
+        #region declaration
+        Modbus.ModbusMasterSerial master;
         Result.Result status = new Result.Result(false);
         private int retries;
         private const string exceptionRXMSG = "Problem reading from device";
         private const string exceptionTXMSG = "Problem writing to device";
-        #endregion decleration
+        #endregion declaration
 
-        #region contruction/disposal
+        #region construction/disposal
         /// <summary>
         /// The finalizer closes the port only if a master was created and is still connected.
         /// </summary>
@@ -41,15 +41,15 @@ namespace ModbusHelper
         {
             // A master still connected from an earlier call releases its port first.
             Disconnect();
-            mm = new ModbusMasterSerial(Settings.ConnectionType, ComPort, Settings.BaudRate, Settings.DataBits, Settings.Parity, Settings.StopBits, Settings.Handshake);
+            master = new ModbusMasterSerial(Settings.ConnectionType, ComPort, Settings.BaudRate, Settings.DataBits, Settings.Parity, Settings.StopBits, Settings.Handshake);
             // Retries is the count of extra attempts after the first failed read, so 3 means up to
             // four requests in all.
             retries = Settings.Retries;
 
-            mm.RxTimeout = Timeout;
+            master.RxTimeout = Timeout;
             try
             {
-                mm.Connect();
+                master.Connect();
             }
             catch(Exception ex)
             {
@@ -62,10 +62,10 @@ namespace ModbusHelper
 
         public void Disconnect()
         {
-            if (mm != null)
+            if (master != null)
             {
-                if (mm.Connected)
-                    mm.Disconnect();
+                if (master.Connected)
+                    master.Disconnect();
             }
         }
 
@@ -84,14 +84,14 @@ namespace ModbusHelper
             else
                 WireAddress = StartingAddress;
 
-            ushort[] returnRegisters = mm.ReadHoldingRegisters(UnitAddress, WireAddress, 2);
+            ushort[] returnRegisters = master.ReadHoldingRegisters(UnitAddress, WireAddress, 2);
             int tries = 0;
             // A null result counts as a failed read. The post-increment stops the loop after
             // "retries" repeats.
             while (returnRegisters == null && tries++ < retries)
             {
                 Console.Write("retry...");
-                returnRegisters = mm.ReadHoldingRegisters(UnitAddress, WireAddress, 2);
+                returnRegisters = master.ReadHoldingRegisters(UnitAddress, WireAddress, 2);
             }
             if (returnRegisters == null)
             {
@@ -136,7 +136,7 @@ namespace ModbusHelper
             registersToWrite[0] = System.Convert.ToUInt16(bytesToWrite[3] <<8);
             registersToWrite[0] = System.Convert.ToUInt16(registersToWrite[0] + bytesToWrite[2]);
 
-            Errors returnError = mm.WriteMultipleRegisters(UnitAddress, WireAddress, registersToWrite);
+            Errors returnError = master.WriteMultipleRegisters(UnitAddress, WireAddress, registersToWrite);
             if (returnError != Errors.NONE)
             {
                 returnStatus = false;
@@ -149,12 +149,12 @@ namespace ModbusHelper
         {
             bool returnStatus = true;
 
-            ushort[] returnRegisters=mm.ReadHoldingRegisters(UnitAddress, StartingAddress,1);
+            ushort[] returnRegisters=master.ReadHoldingRegisters(UnitAddress, StartingAddress,1);
             int tries = 0;
             while (returnRegisters == null && tries++ < retries)
             {
                 Console.Write("retry...");
-                returnRegisters = mm.ReadHoldingRegisters(UnitAddress, StartingAddress, 1);
+                returnRegisters = master.ReadHoldingRegisters(UnitAddress, StartingAddress, 1);
             }
             if (returnRegisters == null)
             {
@@ -179,12 +179,12 @@ namespace ModbusHelper
         {
             bool returnStatus = true;
 
-            ushort[] returnRegisters = mm.ReadHoldingRegisters(UnitAddress, StartingAddress, 2);
+            ushort[] returnRegisters = master.ReadHoldingRegisters(UnitAddress, StartingAddress, 2);
             int tries = 0;
             while (returnRegisters == null && tries++ < retries)
             {
                 Console.Write("retry...");
-                returnRegisters = mm.ReadHoldingRegisters(UnitAddress, StartingAddress, 2);
+                returnRegisters = master.ReadHoldingRegisters(UnitAddress, StartingAddress, 2);
             }
             if (returnRegisters == null)
             {
@@ -204,7 +204,7 @@ namespace ModbusHelper
             bool returnStatus = true;
 
             // The bits of a negative value are sent as they are; -1 goes on the wire as 0xFFFF.
-            Errors returnError = mm.WriteSingleRegister(UnitAddress, StartingAddress, unchecked((ushort)ValueToWrite));
+            Errors returnError = master.WriteSingleRegister(UnitAddress, StartingAddress, unchecked((ushort)ValueToWrite));
             if (returnError != Errors.NONE)
             {
                 returnStatus = false;
@@ -234,12 +234,12 @@ namespace ModbusHelper
         {
             bool returnStatus = true;
 
-            ushort[] returnRegisters=mm.ReadHoldingRegisters(UnitAddress, StartingAddress, len);
+            ushort[] returnRegisters=master.ReadHoldingRegisters(UnitAddress, StartingAddress, len);
             int tries = 0;
             while (returnRegisters == null && tries++ < retries)
             {
                 Console.Write("retry...");
-                returnRegisters = mm.ReadHoldingRegisters(UnitAddress, StartingAddress, len);
+                returnRegisters = master.ReadHoldingRegisters(UnitAddress, StartingAddress, len);
             }
             if (returnRegisters == null)
             {
@@ -258,7 +258,7 @@ namespace ModbusHelper
         {
             bool returnStatus = true;
 
-            Errors returnError = mm.WriteSingleRegister(UnitAddress, StartingAddress, ValueToWrite);
+            Errors returnError = master.WriteSingleRegister(UnitAddress, StartingAddress, ValueToWrite);
             if (returnError != Errors.NONE)
             {
                 returnStatus = false;
@@ -271,7 +271,7 @@ namespace ModbusHelper
         {
             bool returnStatus = true;
 
-            Errors returnError = mm.WriteMultipleRegisters(UnitAddress, StartingAddress, BytesToWrite);
+            Errors returnError = master.WriteMultipleRegisters(UnitAddress, StartingAddress, BytesToWrite);
             if (returnError != Errors.NONE)
             {
                 Console.WriteLine(returnError.ToString());
@@ -288,12 +288,12 @@ namespace ModbusHelper
         public bool WriteLoopBack(byte UnitAddress, ushort DiagnosticAddress, ushort ValueToWrite)
         {
             bool returnStatus=false;
-            ushort[] response = mm.DiagnosticQuery(UnitAddress, DiagnosticAddress, ValueToWrite);
+            ushort[] response = master.DiagnosticQuery(UnitAddress, DiagnosticAddress, ValueToWrite);
             int tries=0;
             while(response==null && tries++<retries)
             {
                 Console.Write("retry...");
-                response = mm.DiagnosticQuery(UnitAddress, DiagnosticAddress, ValueToWrite);
+                response = master.DiagnosticQuery(UnitAddress, DiagnosticAddress, ValueToWrite);
             }
             if (response != null && response.Length > 0 && response[0]== ValueToWrite)
             {
@@ -314,13 +314,13 @@ namespace ModbusHelper
         public void GetStatus(ushort StartingAddress, ref Result.Result result)
         {
             result.ExtraDetails = "Modbus";
-            result.ErrorMessage = "ModbusAddress : " + StartingAddress.ToString() + " - " + mm.Error.ToString();
-            if (mm.Error == 0)
+            result.ErrorMessage = "ModbusAddress : " + StartingAddress.ToString() + " - " + master.Error.ToString();
+            if (master.Error == Errors.NONE)
                 result.Success = true;
             else
             {
                 result.Success = false;
-                result.UserObject = mm.Error;
+                result.UserObject = master.Error;
             }
                 
         }
