@@ -80,9 +80,9 @@ namespace DataController
         public bool customInc;
         private bool forceInvalid;
         /// <summary>
-        /// The script text is loaded into Lu only once, by whichever registration call comes first.
+        /// The script text is loaded into lua only once, by whichever registration call comes first.
         /// </summary>
-        private bool LuLoaded = false;
+        private bool luaLoaded = false;
         /// <summary>
         /// Knock-on scripts are ignored until the first "All" pass, so none run on half-loaded
         /// data.
@@ -138,7 +138,7 @@ namespace DataController
         private LuaEvent UpLoadEvent = new LuaEvent();
 
         //Lua used for downloads and knockedon events (may need a lua to downoload and lua to knockedon if this causes problems)
-        private Lua Lu = new Lua();
+        private Lua lua = new Lua();
 
         /// <summary>
         /// Items whose scripts react to this one; filled by their RegisterWithDataItemKnockedOnBy.
@@ -157,23 +157,23 @@ namespace DataController
 
             // initialise Lua
 
-            dataManagerHandle.RegisterDataManagerFunctionWithLua(Lu);
+            dataManagerHandle.RegisterDataManagerFunctionWithLua(lua);
             // Each item exposes these methods bound to itself, so a script call always acts on the
             // item that owns the script.
-            Lu.RegisterFunction("SetEnabled", this, GetType().GetMethod("SetEnabled"));
-            Lu.RegisterFunction("SetLimits", this, GetType().GetMethod("SetLimits"));
-            Lu.RegisterFunction("SetEnumValid", this, GetType().GetMethod("SetEnumValid"));
-            Lu.RegisterFunction("SetStringValue", this, GetType().GetMethod("SetStringValue"));
-            Lu.RegisterFunction("SetDecimalValue", this, GetType().GetMethod("SetDecimalValue"));
-            Lu.RegisterFunction("SetDecimalPlaces", this, GetType().GetMethod("SetDecimalPlaces"));
-            Lu.RegisterFunction("SetIncrement", this, GetType().GetMethod("SetIncrement"));
-            Lu.RegisterFunction("SetDownloadable", this, GetType().GetMethod("SetDownloadable"));
-            Lu.RegisterFunction("ChangeEnumString", this, GetType().GetMethod("ChangeEnumString"));
-            Lu.RegisterFunction("UpdateEnumValue", this, GetType().GetMethod("UpdateEnumValue"));
-            Lu.RegisterFunction("SetEnabledIndicator", this, GetType().GetMethod("SetEnabledIndicator"));
-            Lu.RegisterFunction("setForcedInvalid", this, GetType().GetMethod("setForcedInvalid"));
-            Lu.RegisterFunction("setForcedValid", this, GetType().GetMethod("setForcedValid"));
-            Lu.RegisterFunction("GetDataItemName", this, GetType().GetMethod("GetDataItemName"));
+            lua.RegisterFunction("SetEnabled", this, GetType().GetMethod("SetEnabled"));
+            lua.RegisterFunction("SetLimits", this, GetType().GetMethod("SetLimits"));
+            lua.RegisterFunction("SetEnumValid", this, GetType().GetMethod("SetEnumValid"));
+            lua.RegisterFunction("SetStringValue", this, GetType().GetMethod("SetStringValue"));
+            lua.RegisterFunction("SetDecimalValue", this, GetType().GetMethod("SetDecimalValue"));
+            lua.RegisterFunction("SetDecimalPlaces", this, GetType().GetMethod("SetDecimalPlaces"));
+            lua.RegisterFunction("SetIncrement", this, GetType().GetMethod("SetIncrement"));
+            lua.RegisterFunction("SetDownloadable", this, GetType().GetMethod("SetDownloadable"));
+            lua.RegisterFunction("ChangeEnumString", this, GetType().GetMethod("ChangeEnumString"));
+            lua.RegisterFunction("UpdateEnumValue", this, GetType().GetMethod("UpdateEnumValue"));
+            lua.RegisterFunction("SetEnabledIndicator", this, GetType().GetMethod("SetEnabledIndicator"));
+            lua.RegisterFunction("setForcedInvalid", this, GetType().GetMethod("setForcedInvalid"));
+            lua.RegisterFunction("setForcedValid", this, GetType().GetMethod("setForcedValid"));
+            lua.RegisterFunction("GetDataItemName", this, GetType().GetMethod("GetDataItemName"));
         }
 
         public override string ToString()
@@ -869,7 +869,7 @@ namespace DataController
                 luaK.Knockedonby = KnockedOnByString;
                 // All entries share the function looked up once per source; an unknown name adds
                 // nothing and is only reported.
-                luaK.LuaFunc = Lu.GetFunction(LuaFunctionName);
+                luaK.LuaFunc = lua.GetFunction(LuaFunctionName);
                 if (luaK.LuaFunc != null)
                 {
                     KnockonList.Add(luaK);
@@ -944,7 +944,7 @@ namespace DataController
             
             object[] newArgs = LuaArgs.ToArray();
                         
-            LuaEvent NewLuaEvent = new LuaEvent() { LuaFunc = Lu.GetFunction(LuaFunctionName), luaArgs = newArgs };
+            LuaEvent NewLuaEvent = new LuaEvent() { LuaFunc = lua.GetFunction(LuaFunctionName), luaArgs = newArgs };
 
             return NewLuaEvent;
         }
@@ -952,11 +952,11 @@ namespace DataController
         private void ensureLuaLoaded(string CompleteLuaString)
         {
             // Only the first script string is loaded; later ones passed in are ignored.
-            if(LuLoaded == false)
+            if(luaLoaded == false)
             {
                 try
                 {
-                    Lu.DoString(CompleteLuaString);
+                    lua.DoString(CompleteLuaString);
                 }
                 catch (LuaException ex)
                 {
@@ -964,7 +964,7 @@ namespace DataController
                     // the Lua parse.
                     throw(new LuaException("If error is because of \"unexpected symbol near'Ã¯'\" this could mean the file has hidden characters. Use an editor that does not use BOM format. " + Environment.NewLine + ex));
                 }
-                LuLoaded = true;
+                luaLoaded = true;
             }
         }
         private bool isMBWritable()
