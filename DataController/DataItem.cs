@@ -337,10 +337,7 @@ namespace DataController
                 // makes Convert.ToDecimal throw.
                 if (ReturnObject.Length == 1)
                 {
-                    decimal ReturnedValue;
-                    String Value = ReturnObject[0].ToString();
-                    ReturnedValue = System.Convert.ToDecimal(Value);
-                    ReturnValue = ReturnedValue;
+                    ReturnValue = System.Convert.ToDecimal(ReturnObject[0].ToString());
                 }
 
             }
@@ -475,10 +472,7 @@ namespace DataController
                 object[] ReturnObject = UpLoadEvent.LuaFunc.Call(UpLoadEvent.luaArgs);
                 if (ReturnObject.Length == 1)
                 {
-                    decimal ReturnedValue;
-                    String Value = ReturnObject[0].ToString();
-                    ReturnedValue = System.Convert.ToDecimal(Value);
-                    ValueToSet = ReturnedValue;
+                    ValueToSet = System.Convert.ToDecimal(ReturnObject[0].ToString());
                 }
             }
             // An uploaded value is taken as committed, so it becomes the revert point.

@@ -284,7 +284,7 @@ namespace DataController
                 // Each invalid group adds a newline then ">Name". For example, groups A and C
                 // invalid gives "\n>A\n>C", so the result starts with a newline, and it is "" when
                 // none are invalid.
-                if (Item.AnyDataItemsInvalid()) ReturnString += String.Format(Environment.NewLine) + ">" + Item.Name;
+                if (Item.AnyDataItemsInvalid()) ReturnString += Environment.NewLine + ">" + Item.Name;
             }
 
             return ReturnString;
