@@ -49,7 +49,7 @@ namespace Language
             }
         }
 
-        public static void add_to_available_langauges(LanguageTypes type, string Name, LanguageManager.Location Location)
+        public static void add_to_available_languages(LanguageTypes type, string Name, LanguageManager.Location Location)
         {
             available[type][Name] = Location;
         }

@@ -62,7 +62,7 @@ namespace MiveNix
                      * This allows us to use LanguageString to store a language value - e.g "ENGLISH"
                      * 3 - the Path to where the file is located
                      */
-                    LanguageContainer.add_to_available_langauges(type, DisplayName, currentLanguage);
+                    LanguageContainer.add_to_available_languages(type, DisplayName, currentLanguage);
                 }
                 else
                 {

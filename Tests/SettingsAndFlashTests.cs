@@ -27,7 +27,7 @@ namespace Tests
         {
             File.Delete(SettingsFile);
             foreach (string name in new[] { "English", "Deutsch" })
-                LanguageContainer.add_to_available_langauges(LanguageContainer.LanguageTypes.MiveNix, name, new LanguageManager.Location());
+                LanguageContainer.add_to_available_languages(LanguageContainer.LanguageTypes.MiveNix, name, new LanguageManager.Location());
         }
 
         public void Dispose()
