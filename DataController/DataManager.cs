@@ -457,11 +457,11 @@ namespace DataController
         {
             // The name needs exactly one dot. "A.B" splits, but "A", "A.B.C" and "A..B" are
             // rejected, while ".B" and "A." split with an empty part.
-            string[] SeperateString = srcGroupDotName.Split(new Char[] { '.' });
-            if (SeperateString.Count() != 2) { return false; }
+            string[] SeparateString = srcGroupDotName.Split(new Char[] { '.' });
+            if (SeparateString.Count() != 2) { return false; }
 
-            dstGroupName = SeperateString[0];
-            dstDataName = SeperateString[1];
+            dstGroupName = SeparateString[0];
+            dstDataName = SeparateString[1];
             return true;
         }
 

@@ -126,7 +126,7 @@ namespace ModbusManager
             // check if unit is implementation of maxvu standard or extrusion
             string connectedDriver = getReadableTypeString(dataManager.SelectedDriverString);
             firmwareLoaded = getReadableTypeString(fwType);
-            deviceConnected = getReadbaleUnitType(pmType, fwType);
+            deviceConnected = getReadableUnitType(pmType, fwType);
 
             // validate that the unit variant matches the firmware type, then that the selected driver matches the firmware
             if ((fwType == "70" || fwType == "11") && (UnitInfoList[0].value != 0) ||
@@ -147,7 +147,7 @@ namespace ModbusManager
         /// The firmware family gives the product line and the variant gives the suffix, e.g. "60"
         /// with 1 gives "MaxVU Standard".
         /// </summary>
-        private string getReadbaleUnitType(int unitType, string fwType)
+        private string getReadableUnitType(int unitType, string fwType)
         {
             string outputString = "";
 

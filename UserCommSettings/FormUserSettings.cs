@@ -66,9 +66,9 @@ namespace UserCommSettings
 
             //Serial Port Settings
             element = xData.Root.Element(ssData.ToString());
-            // Initalise_SerialSettingsData always returns true, so the file is rewritten on every
+            // Initialise_SerialSettingsData always returns true, so the file is rewritten on every
             // construction.
-            SaveRequired |= ssData.Initalise_SerialSettingsData(element);
+            SaveRequired |= ssData.Initialise_SerialSettingsData(element);
             // The control is handed ssData only after it has been filled from the XML.
             serialPortSettings1.Initialise(ssData);
             Settings.Add("SerialPort", ssData);

@@ -144,7 +144,7 @@ namespace UserCommSettings
             /// <summary>
             /// The Add calls throw on duplicate keys, so this may only run once per instance.
             /// </summary>
-            public Boolean Initalise_SerialSettingsData(XElement elements)
+            public Boolean Initialise_SerialSettingsData(XElement elements)
         {
           //Initialise the comms settings, if none existed
             UnitsPortAvailable.Add(0, "Configuration Port");
