@@ -92,7 +92,7 @@ namespace ModbusManager
 
                         if (success)
                         {
-                            DIValue = (decimal)DIValue_Unsigned;
+                            DIValue = DIValue_Unsigned;
                         }
                         else
                         {
@@ -110,7 +110,7 @@ namespace ModbusManager
 
                         if (success)
                         {
-                            DIValue = (decimal)DIValue_Signed;
+                            DIValue = DIValue_Signed;
                         }
                         else
                         {
@@ -121,12 +121,12 @@ namespace ModbusManager
 
                     case ModbusType.UInt16:
 
-                        ushort DIValue_Unsigned3 = 0;
-                        success = this.modbusAccessor.ReadSingleShortUnsigned((byte)comAddress, DI.Address, ref DIValue_Unsigned3);
+                        ushort DIValue_UInt16 = 0;
+                        success = this.modbusAccessor.ReadSingleShortUnsigned((byte)comAddress, DI.Address, ref DIValue_UInt16);
 
                         if (success)
                         {
-                            DIValue = (decimal)DIValue_Unsigned3;
+                            DIValue = DIValue_UInt16;
                         }
                         else
                         {
@@ -210,8 +210,8 @@ namespace ModbusManager
         /// </summary>
         public void DevMode_EraseDB()
         {
-            this.modbusAccessor.WriteSingleShortUnsigned((byte)comAddress, (ushort)0xFDE8, (ushort)0xCAFE);
-            this.modbusAccessor.WriteSingleShortUnsigned((byte)comAddress, (ushort)0xFF15, (ushort)0x0001);
+            this.modbusAccessor.WriteSingleShortUnsigned((byte)comAddress, 0xFDE8, 0xCAFE);
+            this.modbusAccessor.WriteSingleShortUnsigned((byte)comAddress, 0xFF15, 0x0001);
         }
     }
 }

@@ -278,7 +278,7 @@ namespace UserCommSettings
         {
             Boolean ret_value = true;
             // Port has no numeric form, so it reports false with value 0.
-            if (Property == "Address") value = Convert.ToInt32(comAddress[UnitsPort].ToString());
+            if (Property == "Address") value = comAddress[UnitsPort];
             else if (Property == "Port") { value = 0; ret_value = false; }
             else if (Property == "Baudrate") value = baudrate[UnitsPort];
             else if (Property == "Parity") value = vParity[UnitsPort];
@@ -290,7 +290,7 @@ namespace UserCommSettings
         public Boolean Get_Setting_Decimal(String Property, ref Decimal value)
         {
             Boolean ret_value = true;
-            if (Property == "Address") value = Convert.ToDecimal(comAddress[UnitsPort].ToString());
+            if (Property == "Address") value = comAddress[UnitsPort];
             else if (Property == "Port") { value = 0; ret_value = false; }
             else if (Property == "Baudrate") value = baudrate[UnitsPort];
             else if (Property == "Parity") value = vParity[UnitsPort];
