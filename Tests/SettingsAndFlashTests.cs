@@ -219,18 +219,18 @@ namespace Tests
         {
             string file = Path.GetTempFileName();
             File.WriteAllLines(file, new[] { header }.Concat(File.ReadAllLines(Sample).Skip(1)));
-            ProgrammingHelper.eFIRMARE_CONNECT msg = ProgrammingHelper.eFIRMARE_CONNECT.NONE;
+            ProgrammingHelper.eFIRMWARE_CONNECT msg = ProgrammingHelper.eFIRMWARE_CONNECT.NONE;
             Assert.False(new ProgrammingHelper(Port, 1, new SerialSettings()).FirmwareConnect(file, ref msg));
-            Assert.Equal(ProgrammingHelper.eFIRMARE_CONNECT.COMPATIBILITY_FAILED, msg);
+            Assert.Equal(ProgrammingHelper.eFIRMWARE_CONNECT.COMPATIBILITY_FAILED, msg);
             Assert.Empty(unit.Writes);
         }
 
         [Fact]
         public void AUnitThatDoesNotAnswerFailsTheLoopback()
         {
-            ProgrammingHelper.eFIRMARE_CONNECT msg = ProgrammingHelper.eFIRMARE_CONNECT.NONE;
+            ProgrammingHelper.eFIRMWARE_CONNECT msg = ProgrammingHelper.eFIRMWARE_CONNECT.NONE;
             Assert.False(new ProgrammingHelper(Port, 2, new SerialSettings()).FirmwareConnect(Sample, ref msg));
-            Assert.Equal(ProgrammingHelper.eFIRMARE_CONNECT.FAILED_LOOPBACK, msg);
+            Assert.Equal(ProgrammingHelper.eFIRMWARE_CONNECT.FAILED_LOOPBACK, msg);
             Assert.Empty(unit.Writes);
         }
     }

@@ -113,12 +113,12 @@ namespace West.ZenneTia.FlashProgrammer
         private void bgwWrite_DoWork(object sender, DoWorkEventArgs e)
         {
             string filename = (string)e.Argument;
-            ProgrammingHelper.eFIRMARE_CONNECT msg = ProgrammingHelper.eFIRMARE_CONNECT.NONE;
+            ProgrammingHelper.eFIRMWARE_CONNECT msg = ProgrammingHelper.eFIRMWARE_CONNECT.NONE;
 
             bgwWrite.ReportProgress(0, Resources.StatusBarDevConnecting);
             if (!_helper.FirmwareConnect(filename, ref msg))
             {
-                e.Result = (msg == ProgrammingHelper.eFIRMARE_CONNECT.COMPATIBILITY_FAILED) ? Resources.SelectS19FileError : Resources.ConnectionFailedError;
+                e.Result = (msg == ProgrammingHelper.eFIRMWARE_CONNECT.COMPATIBILITY_FAILED) ? Resources.SelectS19FileError : Resources.ConnectionFailedError;
                 return;
             }
             if (!_helper.BootloaderConnect() && !_helper.BootloaderConnect_Retries())

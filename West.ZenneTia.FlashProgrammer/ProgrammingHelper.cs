@@ -42,7 +42,7 @@ namespace West.ZenneTia.FlashProgrammer
             ERASE_ALL,
             ERASE_SELECTED
         }
-        public enum eFIRMARE_CONNECT
+        public enum eFIRMWARE_CONNECT
         { 
             NONE,
             FAILED_LOOPBACK,
@@ -136,33 +136,33 @@ namespace West.ZenneTia.FlashProgrammer
         /// <summary>
         /// Stops at the first failed step; msg names that step and is always assigned.
         /// </summary>
-        public bool FirmwareConnect(string filename, ref eFIRMARE_CONNECT msg)
+        public bool FirmwareConnect(string filename, ref eFIRMWARE_CONNECT msg)
         {
            
             bool _isConnSuccessful = false;
-            eFIRMARE_CONNECT err_msg = eFIRMARE_CONNECT.NONE;
+            eFIRMWARE_CONNECT err_msg = eFIRMWARE_CONNECT.NONE;
             if (loopbackTest() == true)
             {
                 if (CheckCompatibility(filename) == true)
                 {
                     if (ConnectToFirmware() == true)
                     {
-                        err_msg = eFIRMARE_CONNECT.IN_BOOTLOADER;
+                        err_msg = eFIRMWARE_CONNECT.IN_BOOTLOADER;
                         _isConnSuccessful = true;
                     }
                     else
                     {
-                        err_msg = eFIRMARE_CONNECT.FAILED_TO_CORRUPT_CRC;
+                        err_msg = eFIRMWARE_CONNECT.FAILED_TO_CORRUPT_CRC;
                     }
                 }
                 else
                 {
-                    err_msg = eFIRMARE_CONNECT.COMPATIBILITY_FAILED;
+                    err_msg = eFIRMWARE_CONNECT.COMPATIBILITY_FAILED;
                 }
             }
             else
             {
-                err_msg = eFIRMARE_CONNECT.FAILED_LOOPBACK;
+                err_msg = eFIRMWARE_CONNECT.FAILED_LOOPBACK;
             }
             msg = err_msg;
             return _isConnSuccessful;
