@@ -247,8 +247,7 @@ namespace West.ZenneTia.FlashProgrammer
                 // leaving the result false.
                 string[] lines = File.ReadAllLines(filename);
                 string strLine = lines[0];
-                int _result1 = strLine.IndexOf("S0050000", 0);
-                if(_result1==0 && strLine.Length == S19WEST_HEADER_SIZE)
+                if(strLine.IndexOf("S0050000", 0)==0 && strLine.Length == S19WEST_HEADER_SIZE)
                 {
                     int i;
                     byte byChkSum;
@@ -269,8 +268,7 @@ namespace West.ZenneTia.FlashProgrammer
                     if (byChkSum == arrLineAddsCRC[2])                          // Check only if user data is relevant and not a dummy value.
                     {
                         // Example: bytes 0x12 and 0x34 give ID 0x1234.
-                        int intIDCore = (arrLineAddsCRC[0] << 8) + (arrLineAddsCRC[1]);
-                        ushort ushtIDCore = (ushort)intIDCore;
+                        ushort ushtIDCore = (ushort)((arrLineAddsCRC[0] << 8) + arrLineAddsCRC[1]);
                        
                         objModbus = new ModbusAccessor();
 
@@ -342,7 +340,7 @@ namespace West.ZenneTia.FlashProgrammer
                     {                        
                         if (objModbus.WriteSingleShortUnsigned((byte)_address, 65000, 0xCAFE) == true)
                         {
-                            if (objModbus.WriteSingleShortUnsigned((byte)_address, (ushort)65500, 0x0000) == true)
+                            if (objModbus.WriteSingleShortUnsigned((byte)_address, 65500, 0x0000) == true)
                             {
                                 System.Threading.Thread.Sleep(1000); //Mandatory 
                                 _isConnSuccessful = true;
@@ -351,9 +349,8 @@ namespace West.ZenneTia.FlashProgrammer
                     }
                 }
             }
-            catch (Exception Ex)
+            catch (Exception)
             {
-                String S = Ex.Message;
                 _isConnSuccessful = false;
             }
             finally
@@ -375,8 +372,6 @@ namespace West.ZenneTia.FlashProgrammer
 
         public bool startWriteProgram(string filename)
         {
-            bool _bBlnRtnVal = false;
-
             BootLoaderLib.IsWriteCommand = true;
             _arrWrtOptions[0] = true;
             _arrWrtOptions[1] = false;
@@ -386,8 +381,7 @@ namespace West.ZenneTia.FlashProgrammer
             _arrWrtOptions[5] = false;
 
             _strS19FilePath = filename;
-            _bBlnRtnVal = BootLoaderLib.WriteProgram(_strS19FilePath, _arrWrtOptions);
-            return _bBlnRtnVal;
+            return BootLoaderLib.WriteProgram(_strS19FilePath, _arrWrtOptions);
         }
 
         public void UpdateStatusInformation()
