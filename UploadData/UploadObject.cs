@@ -17,7 +17,7 @@ namespace UploadData
         /// 255 - 7 - 4 - 2 = 242 bytes of file data per packet; header plus data is then even, and
         /// only a short last packet can need a pad byte.
         /// </summary>
-        private static readonly int AVALIABLE_DATA_SIZE = MAX_DATA_SIZE-MB_HEADER_SIZE-PACKET_HEADER-CRC_SIZE;    //  use extra byte to pad odd number of bytes
+        private static readonly int AVAILABLE_DATA_SIZE = MAX_DATA_SIZE-MB_HEADER_SIZE-PACKET_HEADER-CRC_SIZE;    //  use extra byte to pad odd number of bytes
 
         private const int IDX_PACKET_NUMBER = 1;
         private const int IDX_PACKET_SIZE = 2;
@@ -55,12 +55,12 @@ namespace UploadData
             int dataLength = Data.Length;
             // Ceiling rounds a partial last chunk up to a whole packet, e.g. 600 bytes at 242 per
             // packet gives 3. The count is cast to a byte, so it wraps past 255 packets.
-            int totalPackets = (int)Math.Ceiling((decimal)dataLength / (decimal)AVALIABLE_DATA_SIZE);
+            int totalPackets = (int)Math.Ceiling((decimal)dataLength / AVAILABLE_DATA_SIZE);
 
             List<byte> packetHeader = new List<byte>();
             packetHeader.Add((byte)totalPackets);               // packet count
             packetHeader.Add((byte)0);                          // packet number (first in sequence)
-            packetHeader.Add((byte)AVALIABLE_DATA_SIZE);        // packet size
+            packetHeader.Add((byte)AVAILABLE_DATA_SIZE);        // packet size
             packetHeader.Add((byte)DataID);                  // dataID
                 
             bgw.ReportProgress(0, new StatusInfo(string.Format(("Sending Language File:"), Environment.NewLine), StatusInfo.eAction.eNone));               // start data transfer
@@ -68,7 +68,7 @@ namespace UploadData
             while (dataLength > 0)   // keep sending packets until all uploaded
             {
                 List<ushort> writeData = new List<ushort>();
-                int sizeToWrite = (dataLength > AVALIABLE_DATA_SIZE) ? AVALIABLE_DATA_SIZE : dataLength;
+                int sizeToWrite = (dataLength > AVAILABLE_DATA_SIZE) ? AVAILABLE_DATA_SIZE : dataLength;
 
                 aData = Data.Skip(dataIndex).Take(sizeToWrite).ToArray();
 
@@ -80,11 +80,11 @@ namespace UploadData
                 if (aData.Length % 2 == 1)
                     aData = Combine(aData, (new byte[1] ));  // pad to add length to odd number of bytes so we get complete pairs of bytes to make 16 bit registers
 
-                // Overwrites the size slot set once from AVALIABLE_DATA_SIZE, so a short last
+                // Overwrites the size slot set once from AVAILABLE_DATA_SIZE, so a short last
                 // packet reports its real byte count, not the pad.
-                aData[2] = (byte)sizeToWrite;
+                aData[IDX_PACKET_SIZE] = (byte)sizeToWrite;
 
-                Console.WriteLine("Serial Sending: " + BitConverter.ToString(aData.ToArray()));
+                Console.WriteLine("Serial Sending: " + BitConverter.ToString(aData));
 
                 // Each register takes the first byte of a pair as its high byte (big-endian),
                 // matching Modbus register order.
