@@ -93,12 +93,10 @@ namespace UploadData
 
                 int count          = 0;
                 bool isCommSuccess = false;
-                bool canContinue;
+                bool writeFailed;
                 do  // number of retries for packet
                 {
-                    // canContinue is true when the write call returns false, so here it means the
-                    // write failed.
-                    canContinue = ! mb.WriteMultipleShortUnsigned(unitAddress, ModbusAddress, writeData.ToArray());  // write packet
+                    writeFailed = ! mb.WriteMultipleShortUnsigned(unitAddress, ModbusAddress, writeData.ToArray());  // write packet
                     ushort status = 0;
                     // The status read result is not checked; status keeps 0 if the read leaves it
                     // untouched.
@@ -106,12 +104,12 @@ namespace UploadData
 
                     // Only a successful write with zero module status counts; a nonzero status
                     // goes straight to the abort branch without any retry.
-                    if (!canContinue && status == 0) // modbus write is successful and HMG status is no error - success
+                    if (!writeFailed && status == 0) // modbus write is successful and HMG status is no error - success
                     {
                         isCommSuccess = true;
                         bgw.ReportProgress(0, new StatusInfo(string.Format("."), StatusInfo.eAction.eNone));
                     }
-                    else if (canContinue && status == 0 && count < NO_OF_RETRIES) // modbus write fail but HMG status is no error
+                    else if (writeFailed && status == 0 && count < NO_OF_RETRIES) // modbus write fail but HMG status is no error
                     {
                         bgw.ReportProgress(0, new StatusInfo(string.Format("{0} Error - Attempt {1}. Retrying.", Environment.NewLine, count + 1), StatusInfo.eAction.eNone));
                     }
