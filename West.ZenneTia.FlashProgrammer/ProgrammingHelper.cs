@@ -251,24 +251,24 @@ namespace West.ZenneTia.FlashProgrammer
                 {
                     int i;
                     byte byChkSum;
-                    byte[] arrLineAddsCRC = new byte[3];
+                    byte[] arrIDAndChkSum = new byte[3];
                     // The six characters are two ID bytes followed by the record checksum.
                     string strData = strLine.Substring(8, 6);
                     
                     for (i = 0; i <= 2; i++)
                     {
-                        arrLineAddsCRC[i] = Byte.Parse(strData.Substring(i * 2, 2), NumberStyles.AllowHexSpecifier);
+                        arrIDAndChkSum[i] = Byte.Parse(strData.Substring(i * 2, 2), NumberStyles.AllowHexSpecifier);
                     }
                     
                     // The address bytes are zero, so only the count and the two ID bytes enter the
                     // sum. Example: 0x12 + 0x34 + 0x05 = 0x4B, so the checksum is 0xFF - 0x4B =
                     // 0xB4.
-                    byChkSum = (byte)(arrLineAddsCRC[0] + arrLineAddsCRC[1] + 0x05);    //Byte count +0x05
+                    byChkSum = (byte)(arrIDAndChkSum[0] + arrIDAndChkSum[1] + 0x05);    //Byte count +0x05
                     byChkSum = (byte)(0xFF - byChkSum);                   // Calculate Checksum
-                    if (byChkSum == arrLineAddsCRC[2])                          // Check only if user data is relevant and not a dummy value.
+                    if (byChkSum == arrIDAndChkSum[2])                          // Check only if user data is relevant and not a dummy value.
                     {
                         // Example: bytes 0x12 and 0x34 give ID 0x1234.
-                        ushort ushtIDCore = (ushort)((arrLineAddsCRC[0] << 8) + arrLineAddsCRC[1]);
+                        ushort ushtIDCore = (ushort)((arrIDAndChkSum[0] << 8) + arrIDAndChkSum[1]);
                        
                         objModbus = new ModbusAccessor();
 
