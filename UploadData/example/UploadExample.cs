@@ -24,6 +24,14 @@ namespace UploadData
             }
         }
 
+        private static string port;
+        private static ushort register;
+        private static byte[] data;
+        private static int packets = 0;
+        private static bool failed = false;
+        private static ManualResetEvent done = new ManualResetEvent(false);
+        private static BackgroundWorker worker = new BackgroundWorker();
+
         static int Main(string[] args)
         {
             if (args.Length < 1)
@@ -31,31 +39,49 @@ namespace UploadData
                 Console.WriteLine("usage: UploadExample FILE [PORT [REGISTER]]");
                 return 2;
             }
-            byte[] data = File.ReadAllBytes(args[0]);
-            string port = (args.Length > 1) ? args[1] : "COM1";
-            ushort register = (args.Length > 2) ? Convert.ToUInt16(args[2], 16) : (ushort)0xF000;
-            int packets = 0;
-            bool failed = false;
-            ManualResetEvent done = new ManualResetEvent(false);
+            data = File.ReadAllBytes(args[0]);
+            port = (args.Length > 1) ? args[1] : "COM1";
+            register = (args.Length > 2) ? Convert.ToUInt16(args[2], 16) : (ushort)0xF000;
 
             SynchronizationContext.SetSynchronizationContext(new InOrderContext());
-            BackgroundWorker worker = new BackgroundWorker();
             worker.WorkerReportsProgress = true;
-            worker.DoWork += (s, e) => new UploadObject().DoUpload(port, new SerialSettings(), 1, data, 0, worker, register);
-            worker.ProgressChanged += (s, e) =>
-            {
-                StatusInfo info = (StatusInfo)e.UserState;
-                packets += e.ProgressPercentage;
-                failed |= info.EAction == StatusInfo.eAction.eMaxVal;
-                if (info.Msg != null) Console.Write(info.Msg);
-            };
-            worker.RunWorkerCompleted += (s, e) => done.Set();
+            worker.DoWork += new DoWorkEventHandler(worker_DoWork);
+            worker.ProgressChanged += new ProgressChangedEventHandler(worker_ProgressChanged);
+            worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(worker_RunWorkerCompleted);
             worker.RunWorkerAsync();
             done.WaitOne();
 
             Console.WriteLine();
             Console.WriteLine("{0} bytes, {1} packets sent", data.Length, packets);
-            return failed ? 1 : 0;
+            if (failed)
+            {
+                return 1;
+            }
+            return 0;
+        }
+
+        private static void worker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            new UploadObject().DoUpload(port, new SerialSettings(), 1, data, 0, worker, register);
+        }
+
+        private static void worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            StatusInfo info = (StatusInfo)e.UserState;
+            packets += e.ProgressPercentage;
+            if (info.EAction == StatusInfo.eAction.eMaxVal)
+            {
+                failed = true;
+            }
+            if (info.Msg != null)
+            {
+                Console.Write(info.Msg);
+            }
+        }
+
+        private static void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            done.Set();
         }
     }
 }
